@@ -5,7 +5,6 @@ using System.Linq;
 using System.Windows.Forms;
 using System.Xml.Serialization;
 using DevExpress.XtraEditors;
-using DevExpress.Utils.Controls;
 using Brarovo.Framework.Common;
 using Brarovo.Framework.Properties;
 

@@ -1,0 +1,11 @@
+using System;
+
+namespace Brarovo.Framework.Common
+{
+	public class BrarovoException : Exception
+	{
+		public BrarovoException(string message) : base(message)
+		{
+		}
+	}
+}

@@ -1,0 +1,12 @@
+using System;
+
+namespace Brarovo.Framework.Common
+{
+	public static class GuidGenerator
+	{
+		public static Guid Next()
+		{
+			return Guid.NewGuid();
+		}
+	}
+}

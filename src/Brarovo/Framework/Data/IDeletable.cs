@@ -1,0 +1,7 @@
+namespace Brarovo.Framework.Data
+{
+	public interface IDeletable
+	{
+		bool Deleted { get; }
+	}
+}

@@ -1,0 +1,53 @@
+using System;
+using System.Linq;
+using System.Reflection;
+using System.Windows.Forms;
+using Brarovo.Framework.Common;
+
+namespace Brarovo.UI.Common.Tests
+{
+    /// <summary>Helpers for tests that open real windows under Xvfb.</summary>
+    internal static class UiTestUtil
+    {
+        /// <summary>The application's main form, created on the test thread.</summary>
+        public static void EnsureMainForm()
+        {
+            if (MainFormInstance.MainForm == null || MainFormInstance.MainForm.IsDisposed)
+            {
+                var form = new Form();
+                var handle = form.Handle;
+                MainFormInstance.MainForm = form;
+            }
+        }
+
+        /// <summary>Runs the action on the first open form of type T once it shows, then runs the blocking call.</summary>
+        public static TResult WhenShown<T, TResult>(Action<T> onShown, Func<TResult> blockingCall) where T : Form
+        {
+            EnsureMainForm();
+            var timer = new Timer { Interval = 50 };
+            timer.Tick += (s, e) =>
+            {
+                var form = Application.OpenForms.OfType<T>().LastOrDefault(f => f.Visible);
+                if (form == null)
+                    return;
+                timer.Stop();
+                onShown(form);
+            };
+            timer.Start();
+            try
+            {
+                return blockingCall();
+            }
+            finally
+            {
+                timer.Dispose();
+            }
+        }
+
+        public static void PressKey(Control control, Keys key)
+        {
+            typeof(Control).GetMethod("OnKeyDown", BindingFlags.Instance | BindingFlags.NonPublic)
+                .Invoke(control, new object[] { new KeyEventArgs(key) });
+        }
+    }
+}
