@@ -229,7 +229,7 @@ namespace Brarovo.UI.Common
                 var message = String.Format(Properties.Resources.RMSGuiUtilAssertDateErrorMask,
                     CafeSetup.INSTANCE.PeriodStartDate.GetValueOrFakeDefault());
                 // A null owner is passed, so the message box has no parent window.
-                Windows.Forms.Helper.GuiUtil.ShowErrorMessage(null, message);
+                Helpers.GuiUtil.ShowErrorMessage(null, message);
                 return false;
             }
             return true;
