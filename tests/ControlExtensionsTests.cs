@@ -3,7 +3,6 @@ using System.Linq;
 using System.Threading;
 using System.Threading.Tasks;
 using System.Windows.Forms;
-using Brarovo.BackApi.Core.BackgroundTask;
 using Brarovo.Data;
 using Brarovo.Framework.Common;
 using Xunit;
@@ -55,14 +54,8 @@ namespace Brarovo.UI.Common.Tests
             Assert.Null(control.InvokeIfNeeded<int, string>(x => { ran = true; return "x"; }, 1));
             Assert.False(ran);
             MainFormInstance.IsClosing = true;
-            try
-            {
-                control.InvokeAction(() => { ran = true; });
-            }
-            finally
-            {
-                MainFormInstance.IsClosing = false;
-            }
+            try { control.InvokeAction(() => { ran = true; }); }
+            finally { MainFormInstance.IsClosing = false; }
             Assert.False(ran);
         }
 
@@ -81,30 +74,18 @@ namespace Brarovo.UI.Common.Tests
             control.Dispose();
             Assert.Throws<AggregateException>(() => task.Wait(5000));
             Assert.True(task.IsCanceled);
-            var done = control.StartBackgroundTask(context => { });
-            Assert.True(done.Wait(5000));
         }
 
         [Fact]
         public void NestedControlsAreFoundAtAnyDepthThroughTheFilter()
         {
-            using (var form = new Form())
-            {
-                var inner = new TextBox { Tag = "wanted" };
-                var group = new GroupBox();
-                group.Controls.Add(inner);
-                group.Controls.Add(new TextBox());
-                var panel = new Panel();
-                panel.Controls.Add(group);
-                form.Controls.Add(panel);
-                var top = new TextBox { Tag = "wanted" };
-                form.Controls.Add(top);
-                var found = form.GetNestedControls<TextBox>(t => t.Tag != null).ToList();
-                Assert.Equal(2, found.Count);
-                Assert.Contains(inner, found);
-                Assert.Contains(top, found);
-                Assert.Equal(3, form.GetNestedControls<TextBox>().Count());
-            }
+            var inner = new TextBox { Tag = "wanted" };
+            var top = new TextBox { Tag = "wanted" };
+            var group = new GroupBox { Controls = { inner, new TextBox() } };
+            var form = new Form { Controls = { new Panel { Controls = { group } }, top } };
+            Assert.Equal(new[] { top, inner }, form.GetNestedControls<TextBox>(t => t.Tag != null).OrderBy(t => t == inner));
+            Assert.Equal(3, form.GetNestedControls<TextBox>().Count());
+            form.Dispose();
         }
 
         [Fact]

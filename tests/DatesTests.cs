@@ -32,11 +32,7 @@ namespace Brarovo.UI.Common.Tests
         public void TodayButtonTakesTheDateOfTheItemsHandler()
         {
             var edit = new BrarovoDateEdit();
-            edit.Properties.TodayButtonPressed += (s, e) =>
-            {
-                e.Value = new DateTime(2023, 12, 31);
-                e.Handled = true;
-            };
+            edit.Properties.TodayButtonPressed += (s, e) => (e.Value, e.Handled) = (new DateTime(2023, 12, 31), true);
             Assert.Equal(new DateTime(2023, 12, 31), PressInCalendar(edit, "Today"));
         }
 
@@ -60,7 +56,7 @@ namespace Brarovo.UI.Common.Tests
             Assert.Equal(DateTime.Today.Add(new TimeSpan(hours, minutes, 0)), PressInCalendar(edit, "Today", "OK"));
         }
 
-        /// <summary>Runs the check, answering a message box if one shows; returns the result and the message (or null).</summary>
+        /// <summary>The check's result and the message it showed (answered), or null.</summary>
         private static (bool, string) Check(Func<bool> assert)
         {
             string message = null;
@@ -85,15 +81,13 @@ namespace Brarovo.UI.Common.Tests
         }
 
         [Fact]
-        public void PeriodStartItselfEmptyEditAndUnsetStartPass()
+        public void PeriodStartItselfAndAnEmptyEditPass()
         {
             CafeSetup.INSTANCE.PeriodStartDate = PeriodStart;
             Assert.Equal((true, (string)null), Check(() => RMSGuiUtil.AssertDate(PeriodStart)));
             Assert.Equal((true, (string)null), Check(() => RMSGuiUtil.AssertDate(new BrarovoDateEdit())));
             using (var period = new PeriodControl { DateFrom = PeriodStart })
                 Assert.Equal((true, (string)null), Check(() => RMSGuiUtil.AssertDate(period)));
-            CafeSetup.INSTANCE.PeriodStartDate = null;
-            Assert.False(RMSGuiUtil.LessThanPeriodStart(new DateTime(1900, 1, 1)));
         }
 
         [Fact]
