@@ -6,7 +6,6 @@ using DevExpress.Data;
 using DevExpress.XtraEditors.Repository;
 using DevExpress.XtraGrid.Columns;
 using DevExpress.XtraGrid.Views.Grid;
-using DevExpress.XtraGrid.Views.Grouping;
 
 namespace Brarovo.UI.Common
 {
