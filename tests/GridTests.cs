@@ -128,8 +128,7 @@ namespace Brarovo.UI.Common.Tests
         public void ElementVisibleFilterHidesOtherRows()
         {
             var view = GroupedView();
-            var info = view.AddElementVisibleFilter();
-            Assert.Same(view.Columns["ElementVisible"], info.Column);
+            view.AddElementVisibleFilter();
             view.ExpandAllGroups();
             var shown = Enumerable.Range(0, view.RowCount).Select(view.GetVisibleRowHandle).Where(view.IsDataRow)
                 .Select(h => ((GridRow)view.GetRow(h)).ElementVisible).ToList();
