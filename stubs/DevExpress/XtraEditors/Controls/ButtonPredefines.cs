@@ -1,0 +1,10 @@
+// Stand-in for DevExpress.XtraEditors.Controls.ButtonPredefines: the kinds of editor buttons.
+namespace DevExpress.XtraEditors.Controls
+{
+	public enum ButtonPredefines
+	{
+		Combo,
+		Plus,
+		Delete
+	}
+}
