@@ -41,8 +41,7 @@ namespace Brarovo.UI.Common.Tests
         {
             // In the order of the table's columns.
             var table = editor.Controls.OfType<TableLayoutPanel>().Single();
-            return table.Controls.OfType<T>().Where(c => c.GetType() == typeof(T) || typeof(T) == typeof(TextEdit))
-                .OrderBy(c => table.GetColumn(c)).ToArray();
+            return table.Controls.OfType<T>().OrderBy(c => table.GetColumn(c)).ToArray();
         }
 
         private static string[] Boxes(Control editor)
@@ -71,7 +70,7 @@ namespace Brarovo.UI.Common.Tests
             BasicConfigurator.Configure(log4net.LogManager.GetRepository(typeof(LogFactory).Assembly), log);
             var editor = OpenEditor();
             editor.SetData("P-1-2-3/D");
-            foreach (var template in new[] { "AB-1-2", "AB-9-9-9" })
+            foreach (var template in new[] { "AB-1-2", "AB-1-2-3" })
             {
                 string message = null;
                 UiTestUtil.WhenShown<XtraMessageBoxForm, bool>(form => { message = ((XtraMessageBoxArgs)form.Tag).Text; form.Close(); },

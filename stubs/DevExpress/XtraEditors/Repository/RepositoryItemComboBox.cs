@@ -1,10 +1,10 @@
 // Stand-in for DevExpress.XtraEditors.Repository.RepositoryItemComboBox: the items a combo box offers.
-using System.Collections.Generic;
+using DevExpress.XtraEditors.Controls;
 
 namespace DevExpress.XtraEditors.Repository
 {
 	public class RepositoryItemComboBox : RepositoryItemButtonEdit
 	{
-		public List<object> Items { get; } = new List<object>();
+		public ComboBoxItemCollection Items { get; } = new ComboBoxItemCollection();
 	}
 }
