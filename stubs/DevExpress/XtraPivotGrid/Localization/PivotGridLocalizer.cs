@@ -1,0 +1,25 @@
+// Stand-in for DevExpress.XtraPivotGrid.Localization.PivotGridLocalizer: the pivot grid's English captions and the active localizer.
+using DevExpress.Utils.Localization;
+
+namespace DevExpress.XtraPivotGrid.Localization
+{
+	public class PivotGridLocalizer : XtraLocalizer<PivotGridStringId>
+	{
+		private static PivotGridLocalizer active;
+
+		/// <summary>The localizer the pivot grid reads its captions from; the resource localizer until one is set.</summary>
+		public static PivotGridLocalizer Active
+		{
+			get { return active ?? (active = new PivotGridResLocalizer()); }
+			set { active = value; }
+		}
+
+		public override string Language => "English";
+
+		protected override void PopulateStringTable()
+		{
+			AddString(PivotGridStringId.DataHeadersCustomization, "Drop Data Items Here");
+			AddString(PivotGridStringId.FilterHeadersCustomization, "Drop Filter Fields Here");
+		}
+	}
+}

@@ -1,0 +1,10 @@
+// Stand-in for DevExpress.XtraTreeList.Localization.TreeListResLocalizer: the library's own captions for the UI culture (here the English table).
+using System.Globalization;
+
+namespace DevExpress.XtraTreeList.Localization
+{
+	public class TreeListResLocalizer : TreeListLocalizer
+	{
+		public override string Language => CultureInfo.CurrentUICulture.Name;
+	}
+}
