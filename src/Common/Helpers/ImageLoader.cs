@@ -73,7 +73,7 @@ namespace Brarovo.UI.Common.Helpers
                 var image = Image.FromStream(new MemoryStream(bytes));
                 return new LoadedImage(image, bytes);
             } 
-            catch (OutOfMemoryException) 
+            catch (Exception e) when (e is OutOfMemoryException || e is ArgumentException) 
             {
                 GuiUtil.ShowErrorMessage(parent, Resources.BrarovoImageControlWrongFileType);
             }
