@@ -9,7 +9,7 @@ using Brarovo.Framework.Common;
 using Brarovo.Framework.Data;
 using DevExpress.XtraEditors.Controls;
 using DevExpress.XtraEditors;
-using Brarovo.Windows.Forms.Helper;
+using Brarovo.UI.Common.Helpers;
 using System.Windows.Forms;
 
 namespace Brarovo.UI.Common.Schedules
