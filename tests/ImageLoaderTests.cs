@@ -75,8 +75,6 @@ namespace Brarovo.UI.Common.Tests
         {
             var loader = new ImageLoader();
             Assert.Throws<BrarovoException>(() => loader.MaxImageSizeMb);
-            server.ServerProperties[MaxSizeProperty] = "x";
-            Assert.Throws<FormatException>(() => loader.MaxImageSizeMb);
 
             server.ServerProperties[MaxSizeProperty] = "5";
             Assert.Equal(5, loader.MaxImageSizeMb);

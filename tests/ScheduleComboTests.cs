@@ -56,30 +56,23 @@ namespace Brarovo.UI.Common.Tests
         {
             var queue = new Queue<Func<Form, bool>>(answers);
             var unexpected = false;
-            var timer = new Timer { Interval = 50 };
-            timer.Tick += (s, e) =>
+            using (var timer = new Timer { Interval = 50 })
             {
-                var form = Application.OpenForms.OfType<Form>().LastOrDefault(f => f.Visible && f != host);
-                if (form == null)
-                    return;
-                if (form is XtraMessageBoxForm box)
-                    shownTexts.Add(((XtraMessageBoxArgs)box.Tag).Text);
-                if (queue.Count > 0 && queue.Peek()(form))
-                    queue.Dequeue();
-                else if (queue.Count == 0)
+                timer.Tick += (s, e) =>
                 {
-                    unexpected = true;
-                    form.Close();
-                }
-            };
-            timer.Start();
-            try
-            {
+                    var form = Application.OpenForms.OfType<Form>().LastOrDefault(f => f.Visible && f != host);
+                    if (form is XtraMessageBoxForm box)
+                        shownTexts.Add(((XtraMessageBoxArgs)box.Tag).Text);
+                    if (form != null && queue.Count > 0 && queue.Peek()(form))
+                        queue.Dequeue();
+                    else if (form != null && queue.Count == 0)
+                    {
+                        unexpected = true;
+                        form.Close();
+                    }
+                };
+                timer.Start();
                 combo.Controls.OfType<Button>().Single(b => ((EditorButton)b.Tag).Kind == kind).PerformClick();
-            }
-            finally
-            {
-                timer.Dispose();
             }
             Assert.False(unexpected, "a window opened that the test did not expect");
             Assert.Empty(queue);
