@@ -1,0 +1,36 @@
+// Stand-in for Excel's Application automation object: the workbooks it holds and the switches
+// the library sets; Quit closes every workbook without saving.
+using System.Runtime.InteropServices;
+
+namespace Excel
+{
+    [ComVisible(true)]
+    [ProgId("Excel.Application")]
+    public class Application
+    {
+        public Application()
+        {
+            Workbooks = new Workbooks(this);
+            ScreenUpdating = true;
+            UserControl = true;
+            DisplayAlerts = true;
+        }
+
+        public Workbooks Workbooks { get; }
+
+        public bool ScreenUpdating { get; set; }
+
+        public bool UserControl { get; set; }
+
+        public bool Visible { get; set; }
+
+        public bool DisplayAlerts { get; set; }
+
+        public void Quit()
+        {
+            while (Workbooks.Count > 0)
+                Workbooks[1].Close(false);
+            Visible = false;
+        }
+    }
+}

@@ -1,0 +1,25 @@
+// Stand-in for Excel's Font automation object of a range: weight and size, set on the range's cells.
+namespace Excel
+{
+    public class Font
+    {
+        private readonly Range range;
+
+        internal Font(Range range)
+        {
+            this.range = range;
+        }
+
+        public bool Bold
+        {
+            get => range.TopLeft(false)?.CellStyle.GetFont(range.Workbook.Book).IsBold ?? false;
+            set => range.SetStyle(null, value, null);
+        }
+
+        public double Size
+        {
+            get => range.TopLeft(false)?.CellStyle.GetFont(range.Workbook.Book).FontHeightInPoints ?? 11;
+            set => range.SetStyle(null, null, value);
+        }
+    }
+}
