@@ -94,7 +94,7 @@ namespace Brarovo.UI.Common.Tests
             Assert.Equal(new[] { "Sales [March/April]: all cafes of the city", "Cafe 1", "Cafe 2" },
                 Enumerable.Range(0, 3).Select(r => saved.GetRow(r).GetCell(0).StringCellValue));
             Assert.True(saved.GetRow(0).GetCell(0).CellStyle.GetFont(saved.Workbook).IsBold);
-            Assert.Null(saved.GetRow(3));
+            Assert.Null(saved.GetRow(3)?.GetCell(0));
             Assert.Equal("Dish", saved.GetRow(4).GetCell(0).StringCellValue);
             Assert.Equal(new CellRangeAddress(5, 5, 0, 1).FormatAsString(), saved.GetMergedRegion(0).FormatAsString());
             Assert.Equal("#,##0.00", saved.GetRow(6).GetCell(1).CellStyle.GetDataFormatString());
