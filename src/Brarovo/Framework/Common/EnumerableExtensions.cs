@@ -16,5 +16,11 @@ namespace Brarovo.Framework.Common
 			foreach (var item in items)
 				action(item);
 		}
+
+		public static bool IsEmpty<T>(this IEnumerable<T> items)
+		{
+			using (var e = items.GetEnumerator())
+				return !e.MoveNext();
+		}
 	}
 }

@@ -1,0 +1,14 @@
+// Stand-in for DevExpress's DevExpress.Data.UnboundColumnType: the value type of a column with no field in the rows.
+namespace DevExpress.Data
+{
+	public enum UnboundColumnType
+	{
+		Bound,
+		Integer,
+		Decimal,
+		DateTime,
+		String,
+		Boolean,
+		Object
+	}
+}
