@@ -11,6 +11,7 @@ using DevExpress.XtraPrintingLinks;
 using JetBrains.Annotations;
 using log4net;
 using Brarovo.Framework.Common;
+using Brarovo.UI.Common.Helpers;
 
 namespace Brarovo.UI.Common
 {

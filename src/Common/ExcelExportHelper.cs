@@ -17,7 +17,6 @@ using DevExpress.XtraGrid.Columns;
 using DevExpress.XtraGrid.Views.Base;
 using DevExpress.XtraGrid.Views.BandedGrid;
 using DevExpress.XtraGrid.Views.Grid;
-using DevExpress.XtraPivotGrid;
 using DevExpress.XtraPrinting;
 using DevExpress.XtraPrintingLinks;
 using log4net;
@@ -26,7 +25,6 @@ using Brarovo.UI.Common.Helpers;
 using Brarovo.Framework.Common;
 using Brarovo.Framework.Properties;
 using Brarovo.Framework.UI.Common;
-using Brarovo.Windows.Forms.Helper;
 
 namespace Brarovo.UI.Common
 {
@@ -469,7 +467,7 @@ namespace Brarovo.UI.Common
             ExcelFilesPostprocessor.OpenXlsFilesWithoutExcel(new[] { fileName });
         }
 
-        internal static void Export(ExcelExportParams parameters)
+        public static void Export(ExcelExportParams parameters)
         {
             OfficeHelper.CreateTempFolderBrarovo();
 

@@ -6,6 +6,7 @@ using System.Linq;
 using System.Text;
 using System.Threading;
 using DevExpress.XtraGrid.Views.Grid;
+using Brarovo.Framework.Common;
 using Brarovo.Framework.Properties;
 using Brarovo.UI.Common.Controls;
 using Brarovo.UI.Common.Helpers;
