@@ -54,12 +54,12 @@ namespace Brarovo.UI.Common.Helpers
 
         public static object GetFirstWorkbook(object appObj)
         {
-            return GetItem(appObj, "Workbooks", 1);
+            return WithProperty(appObj, "Workbooks", workbooks => ReflectionHelper.GetProperty(workbooks, "Item", 1));
         }
 
         public static object GetSheet(object workbook, int index)
         {
-            return GetItem(workbook, "Worksheets", index);
+            return WithProperty(workbook, "Worksheets", sheets => ReflectionHelper.GetProperty(sheets, "Item", index));
         }
 
         /// <summary>
@@ -78,15 +78,7 @@ namespace Brarovo.UI.Common.Helpers
 
         public static void SetColumnMask(object sheet, int column, string mask)
         {
-            var range = ReflectionHelper.GetProperty(sheet, "Columns", column);
-            try
-            {
-                ReflectionHelper.SetProperty(range, "NumberFormat", mask);
-            }
-            finally
-            {
-                ReleaseComReference(ref range);
-            }
+            WithProperty(sheet, "Columns", column, range => ReflectionHelper.SetProperty(range, "NumberFormat", mask));
         }
 
         /// <summary>
@@ -94,41 +86,18 @@ namespace Brarovo.UI.Common.Helpers
         /// </summary>
         public static int GetSheetRowsCount(object sheet)
         {
-            var usedRange = ReflectionHelper.GetProperty(sheet, "UsedRange");
-            var rows = ReflectionHelper.GetProperty(usedRange, "Rows");
-            try
-            {
-                return Convert.ToInt32(ReflectionHelper.GetProperty(usedRange, "Row")) - 1
-                    + Convert.ToInt32(ReflectionHelper.GetProperty(rows, "Count"));
-            }
-            finally
-            {
-                ReleaseComReference(ref rows);
-                ReleaseComReference(ref usedRange);
-            }
+            return WithProperty(sheet, "UsedRange", used => Convert.ToInt32(ReflectionHelper.GetProperty(used, "Row")) - 1
+                + WithProperty(used, "Rows", Count));
         }
 
         public static void AutofitColumns(object appObj, object sheet)
         {
-            AutoFit(sheet, "Columns");
+            WithProperty(sheet, "Columns", null, columns => Invoke(columns, "AutoFit"));
         }
 
         public static void AutofitRows(object appObj, object sheet)
         {
-            AutoFit(sheet, "Rows");
-        }
-
-        private static void AutoFit(object sheet, string rangeName)
-        {
-            var range = ReflectionHelper.GetProperty(sheet, rangeName);
-            try
-            {
-                Invoke(range, "AutoFit");
-            }
-            finally
-            {
-                ReleaseComReference(ref range);
-            }
+            WithProperty(sheet, "Rows", null, rows => Invoke(rows, "AutoFit"));
         }
 
         /// <summary>
@@ -136,17 +105,12 @@ namespace Brarovo.UI.Common.Helpers
         /// </summary>
         public static void PerformAutoScale(object appObj, object sheet)
         {
-            var pageSetup = ReflectionHelper.GetProperty(sheet, "PageSetup");
-            try
+            WithProperty(sheet, "PageSetup", null, pageSetup =>
             {
                 ReflectionHelper.SetProperty(pageSetup, "Zoom", false);
                 ReflectionHelper.SetProperty(pageSetup, "FitToPagesWide", 1);
                 ReflectionHelper.SetProperty(pageSetup, "FitToPagesTall", false);
-            }
-            finally
-            {
-                ReleaseComReference(ref pageSetup);
-            }
+            });
         }
 
         /// <summary>
@@ -159,35 +123,25 @@ namespace Brarovo.UI.Common.Helpers
                 lines.AddRange(captionDetails);
 
             for (var i = 0; i <= lines.Count; i++)
-            {
-                var firstRow = ReflectionHelper.GetProperty(sheet, "Rows", 1);
-                try
-                {
-                    Invoke(firstRow, "Insert");
-                }
-                finally
-                {
-                    ReleaseComReference(ref firstRow);
-                }
-            }
+                WithProperty(sheet, "Rows", 1, row => Invoke(row, "Insert"));
 
             for (var i = 0; i < lines.Count; i++)
             {
                 var cell = ReflectionHelper.GetProperty(sheet, "Cells", i + 1, 1);
-                object font = null;
                 try
                 {
                     ReflectionHelper.SetProperty(cell, "Value", lines[i] ?? string.Empty);
                     if (i == 0)
                     {
-                        font = ReflectionHelper.GetProperty(cell, "Font");
-                        ReflectionHelper.SetProperty(font, "Bold", true);
-                        ReflectionHelper.SetProperty(font, "Size", CAPTION_FONT_SIZE);
+                        WithProperty(cell, "Font", null, font =>
+                        {
+                            ReflectionHelper.SetProperty(font, "Bold", true);
+                            ReflectionHelper.SetProperty(font, "Size", CAPTION_FONT_SIZE);
+                        });
                     }
                 }
                 finally
                 {
-                    ReleaseComReference(ref font);
                     ReleaseComReference(ref cell);
                 }
             }
@@ -210,11 +164,11 @@ namespace Brarovo.UI.Common.Helpers
                     var workbook = ReflectionHelper.GetProperty(workbooks, "Item", 2);
                     try
                     {
-                        var sheetsCount = Count(workbook, "Worksheets");
+                        var sheetsCount = WithProperty(workbook, "Worksheets", Count);
                         for (var i = 1; i <= sheetsCount; i++)
                         {
                             var sheet = GetSheet(workbook, copySheets ? i : 1);
-                            var last = GetSheet(first, Count(first, "Worksheets"));
+                            var last = GetSheet(first, WithProperty(first, "Worksheets", Count));
                             try
                             {
                                 Invoke(sheet, copySheets ? "Copy" : "Move", Type.Missing, last);
@@ -245,14 +199,12 @@ namespace Brarovo.UI.Common.Helpers
         public static void ActivateFirstSheet(object appObj)
         {
             var workbook = GetFirstWorkbook(appObj);
-            var sheet = GetSheet(workbook, 1);
             try
             {
-                Invoke(sheet, "Activate");
+                WithProperty(workbook, "Worksheets", 1, sheet => Invoke(sheet, "Activate"));
             }
             finally
             {
-                ReleaseComReference(ref sheet);
                 ReleaseComReference(ref workbook);
             }
         }
@@ -285,13 +237,11 @@ namespace Brarovo.UI.Common.Helpers
                 SetUserControl(appObj, false);
                 var workbook = helper.LoadFile(appObj, fileName, false);
                 var sheet = GetSheet(workbook, 1);
-                object pageSetup = null;
                 try
                 {
                     if (isGridView)
                         AutofitColumns(appObj, sheet);
-                    pageSetup = ReflectionHelper.GetProperty(sheet, "PageSetup");
-                    ReflectionHelper.SetProperty(pageSetup, "Orientation", XL_LANDSCAPE);
+                    WithProperty(sheet, "PageSetup", null, pageSetup => ReflectionHelper.SetProperty(pageSetup, "Orientation", XL_LANDSCAPE));
                     PerformAutoScale(appObj, sheet);
                     if (!string.IsNullOrEmpty(header))
                     {
@@ -302,7 +252,6 @@ namespace Brarovo.UI.Common.Helpers
                 }
                 finally
                 {
-                    ReleaseComReference(ref pageSetup);
                     ReleaseComReference(ref sheet);
                     ReleaseComReference(ref workbook);
                 }
@@ -337,29 +286,31 @@ namespace Brarovo.UI.Common.Helpers
             }
         }
 
-        private static object GetItem(object owner, string collection, object index)
+        /// <summary>
+        /// Reads the property (indexed when index is not null), passes it on and releases it.
+        /// </summary>
+        private static void WithProperty(object owner, string property, object index, Action<object> action)
         {
-            var items = ReflectionHelper.GetProperty(owner, collection);
-            try
+            WithProperty(owner, property, value =>
             {
-                return ReflectionHelper.GetProperty(items, "Item", index);
-            }
-            finally
-            {
-                ReleaseComReference(ref items);
-            }
+                if (index == null)
+                    action(value);
+                else
+                    WithProperty(value, "Item", item => { action(item); return 0; }, index);
+                return 0;
+            });
         }
 
-        private static int Count(object owner, string collection)
+        private static T WithProperty<T>(object owner, string property, Func<object, T> func, params object[] args)
         {
-            var items = ReflectionHelper.GetProperty(owner, collection);
+            var value = ReflectionHelper.GetProperty(owner, property, args);
             try
             {
-                return Count(items);
+                return func(value);
             }
             finally
             {
-                ReleaseComReference(ref items);
+                ReleaseComReference(ref value);
             }
         }
 
