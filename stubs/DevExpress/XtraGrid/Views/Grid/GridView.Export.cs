@@ -140,11 +140,11 @@ namespace DevExpress.XtraGrid.Views.Grid
 
 		/// <summary>
 		/// The header, then every row as if all groups were expanded: a group row from its level's indent to
-		/// the right edge, the data cells after one indent per grouping level. Grouped columns are not printed.
+		/// the right edge, the data cells after one indent per grouping level.
 		/// </summary>
 		internal void Print(BrickGraphics graph)
 		{
-			var columns = VisibleColumns.Where(c => c.GroupIndex < 0).ToList();
+			var columns = VisibleColumns.ToList();
 			float left = GroupedColumns.Count * PrintGroupIndent;
 			var widths = columns.Select(c => (float)System.Math.Max(1, c.Width)).ToArray();
 			if (OptionsPrint.AutoWidth && widths.Sum() > 0)
