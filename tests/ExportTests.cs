@@ -100,8 +100,8 @@ namespace Brarovo.UI.Common.Tests
             var view = Grid(5);
             var cancelled = new ManualResetEventSlim();
             view.Columns.Add(new GridColumn { Name = "colLate", FieldName = "Late", UnboundType = UnboundColumnType.String, Visible = true });
-            // The export thread takes this handler over and waits in it until Cancel is pressed.
-            view.CustomUnboundColumnData += (s, e) => cancelled.Wait(10000);
+            // The export thread takes this handler over and waits in it until Cancel is pressed and the dialog has ended.
+            view.CustomUnboundColumnData += (s, e) => { if (cancelled.Wait(10000)) Thread.Sleep(100); };
             UiTestUtil.WhenShown<ProgressBarForm, bool>(f => { f.CancelButton.PerformClick(); cancelled.Set(); },
                 () => { Answer(() => ExcelExportHelper.Export(Params(view.GridControl, "c.xls"))); return true; });
             Assert.True(cancelled.IsSet);
