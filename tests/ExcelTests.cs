@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Reflection;
+using System.Windows.Forms;
 using Brarovo.Framework.UI.Common;
 using Brarovo.UI.Common.Helpers;
 using DevExpress.Utils;
@@ -86,11 +87,16 @@ namespace Brarovo.UI.Common.Tests
             return view;
         }
 
-        /// <summary>Runs the export, closing any message box it shows; gives the box's text (null when none).</summary>
+        /// <summary>
+        /// Runs the export, closing any message box it shows; gives the box's text (null when none). Pending
+        /// messages are then handled, as the progress form does: under Mono the export thread's
+        /// Application.ExitThread posts a quit here that would end the next dialog at once.
+        /// </summary>
         private static string Answer(Action export)
         {
             string text = null;
             UiTestUtil.WhenShown<XtraMessageBoxForm, bool>(f => { text = ((XtraMessageBoxArgs)f.Tag).Text; f.Close(); }, () => { export(); return true; });
+            Application.DoEvents();
             return text;
         }
 
