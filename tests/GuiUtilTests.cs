@@ -58,10 +58,12 @@ namespace Brarovo.UI.Common.Tests
         [Fact]
         public void CallFromAnotherThreadGoesThroughTheMainForm()
         {
-            UiTestUtil.EnsureMainForm();
-            var task = Task.Run(() => GuiUtil.ShowWarningMessage(null, "warning", okOnly: true));
-            var result = UiTestUtil.WhenShown<XtraMessageBoxForm, DialogResult>(form => form.Controls.OfType<SimpleButton>().Single().PerformClick(),
-                () => { while (!task.IsCompleted) Application.DoEvents(); return task.Result; });
+            var result = UiTestUtil.WhenShown<XtraMessageBoxForm, DialogResult>(form => form.Controls.OfType<SimpleButton>().Single().PerformClick(), () =>
+            {
+                var task = Task.Run(() => GuiUtil.ShowWarningMessage(null, "warning", okOnly: true));
+                while (!task.IsCompleted) Application.DoEvents();
+                return task.Result;
+            });
             Assert.Equal(DialogResult.OK, result);
         }
 
