@@ -134,6 +134,19 @@ namespace Brarovo.UI.Common.Tests
         }
 
         [Fact]
+        public void ExtraGridIsMergedIntoTheMainWorkbook()
+        {
+            var file = Path.Combine(folder, "main.xls");
+            Answer(() => ExcelExportHelper.Export(new ExcelExportParams
+            {
+                DataSource = Grid(2, false).GridControl, FileName = file, Header = "Main", ShowProgressForm = false, AdditionalDataSources = new[] { Grid(3, false) }
+            }));
+
+            var book = Read(file);
+            Assert.Equal(new[] { "Main", "n2" }, new[] { book.GetSheetAt(0).SheetName, book.GetSheetAt(1).GetRow(3).GetCell(0).StringCellValue });
+        }
+
+        [Fact]
         public void MultiSheetXlsIsMergedAndNamedInExcel()
         {
             var file = Path.Combine(folder, "book.xls");

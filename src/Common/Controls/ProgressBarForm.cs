@@ -1,5 +1,6 @@
 using System;
 using System.Drawing;
+using System.Threading;
 using System.Windows.Forms;
 using Brarovo.Framework.Properties;
 
@@ -13,7 +14,7 @@ namespace Brarovo.UI.Common.Controls
 	{
 		private readonly object sync = new object();
 		private readonly ProgressBar progressBar;
-		private bool closeRequested;
+		private volatile bool closeRequested;
 		private bool cancelPressed;
 
 		public ProgressBarForm()
@@ -33,17 +34,32 @@ namespace Brarovo.UI.Common.Controls
 		}
 
 		/// <summary>
-		/// Cancel only when the Cancel button was pressed: a loop that ends otherwise (under Mono a quit that
-		/// another thread's Application.ExitThread posts) shows the dialog again until the work is done.
+		/// Shown until Cancel is pressed or CloseProgress is called, its owner disabled meanwhile. Not a modal
+		/// loop: under Mono a modal form keeps the forms of every other thread from closing (Form.WmClose
+		/// refuses while the active form is modal) and walks their list while those threads change it, so the
+		/// export thread's form would never close. Here a quit that another thread's Application.ExitThread
+		/// posts (under Mono) is handled as any other message.
 		/// </summary>
 		public new DialogResult ShowDialog(IWin32Window owner)
 		{
-			DialogResult result;
-			do
+			var ownerForm = owner == null ? null : FromHandle(owner.Handle);
+			if (ownerForm != null)
+				ownerForm.Enabled = false;
+			try
 			{
-				result = base.ShowDialog(owner);
+				Show(owner);
+				while (!cancelPressed && !closeRequested)
+				{
+					Application.DoEvents();
+					Thread.Sleep(10);
+				}
+				Hide();
 			}
-			while (result != DialogResult.OK && !cancelPressed && !closeRequested);
+			finally
+			{
+				if (ownerForm != null)
+					ownerForm.Enabled = true;
+			}
 			return cancelPressed ? DialogResult.Cancel : DialogResult.OK;
 		}
 
@@ -55,28 +71,11 @@ namespace Brarovo.UI.Common.Controls
 
 		public void CloseProgress()
 		{
-			lock (sync)
-				closeRequested = true;
-			RunOnFormThread(CloseIfRequested);
+			closeRequested = true;
 			// On the form's thread after the dialog has ended: pending messages are handled here, so that a
 			// quit another thread's Application.ExitThread posted here (under Mono) ends no later dialog.
 			if (!InvokeRequired && !Visible)
 				Application.DoEvents();
-		}
-
-		protected override void OnShown(EventArgs e)
-		{
-			base.OnShown(e);
-			CloseIfRequested();
-		}
-
-		private void CloseIfRequested()
-		{
-			lock (sync)
-			{
-				if (closeRequested && Visible)
-					DialogResult = DialogResult.OK;
-			}
 		}
 
 		private void RunOnFormThread(Action action)
