@@ -50,7 +50,7 @@ namespace Brarovo.UI.Common.Tests
                 }
                 controls.OfType<ComboBox>().First(c => c.DropDownStyle == ComboBoxStyle.DropDown).Text = file;
                 controls.OfType<Button>().Single(b => b.Text == "Open").PerformClick();
-            }, () => loader.LoadImage(null, "png", oldImage)));
+            }, () => loader.LoadImage(null, "png", oldImage), f => f.Controls.OfType<Button>().Any(b => b.Text == "Open")));
             message = shown;
             return result;
         }

@@ -20,8 +20,8 @@ namespace Brarovo.UI.Common.Tests
             }
         }
 
-        /// <summary>Runs the action on the first open form of type T once it shows, then runs the blocking call.</summary>
-        public static TResult WhenShown<T, TResult>(Action<T> onShown, Func<TResult> blockingCall) where T : Form
+        /// <summary>Runs the action on the last shown form of type T (that matches, when a match is given) once it shows, then runs the blocking call.</summary>
+        public static TResult WhenShown<T, TResult>(Action<T> onShown, Func<TResult> blockingCall, Func<T, bool> match = null) where T : Form
         {
             EnsureMainForm();
             // Under Mono an export thread's Application.ExitThread leaves a quit for this thread, which would end the dialog.
@@ -29,7 +29,7 @@ namespace Brarovo.UI.Common.Tests
             var timer = new Timer { Interval = 50 };
             timer.Tick += (s, e) =>
             {
-                var form = Application.OpenForms.OfType<T>().LastOrDefault(f => f.Visible);
+                var form = Application.OpenForms.OfType<T>().LastOrDefault(f => f.Visible && (match == null || match(f)));
                 if (form == null)
                     return;
                 timer.Stop();
