@@ -158,14 +158,7 @@ namespace Brarovo.UI.Common.Helpers
 
         protected static object Invoke(object target, string method, params object[] args)
         {
-            try
-            {
-                return target.GetType().InvokeMember(method, BindingFlags.InvokeMethod | BindingFlags.Public | BindingFlags.Instance, null, target, args);
-            }
-            catch (TargetInvocationException e) when (e.InnerException != null)
-            {
-                throw e.InnerException;
-            }
+            return ReflectionHelper.Invoke(target, method, BindingFlags.InvokeMethod, args);
         }
 
         public static void CreateTempFolderBrarovo()

@@ -29,7 +29,7 @@ namespace Brarovo.Framework.UI.Common
 			Invoke(target, name, BindingFlags.SetProperty, new[] { value });
 		}
 
-		private static object Invoke(object target, string name, BindingFlags flags, object[] args)
+		internal static object Invoke(object target, string name, BindingFlags flags, object[] args)
 		{
 			try
 			{

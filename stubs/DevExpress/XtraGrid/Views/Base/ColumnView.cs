@@ -93,8 +93,9 @@ namespace DevExpress.XtraGrid.Views.Base
 			int start = GetVisibleIndex(startRowHandle), end = GetVisibleIndex(endRowHandle);
 			if (start < 0 || end < 0)
 				return;
+			var selected = new HashSet<int>(selectedRows);
 			for (int i = System.Math.Min(start, end); i <= System.Math.Max(start, end); i++)
-				if (!selectedRows.Contains(GetVisibleRowHandle(i)))
+				if (selected.Add(GetVisibleRowHandle(i)))
 					selectedRows.Add(GetVisibleRowHandle(i));
 			GridControl?.InvalidateView();
 		}
