@@ -88,15 +88,12 @@ namespace Brarovo.UI.Common.Tests
         }
 
         /// <summary>
-        /// Runs the export, closing any message box it shows; gives the box's text (null when none). Pending
-        /// messages are then handled, as the progress form does: under Mono the export thread's
-        /// Application.ExitThread posts a quit here that would end the next dialog at once.
+        /// Runs the export, closing any message box it shows; gives the box's text (null when none).
         /// </summary>
         private static string Answer(Action export)
         {
             string text = null;
             UiTestUtil.WhenShown<XtraMessageBoxForm, bool>(f => { text = ((XtraMessageBoxArgs)f.Tag).Text; f.Close(); }, () => { export(); return true; });
-            Application.DoEvents();
             return text;
         }
 

@@ -7,6 +7,7 @@ using System.Threading;
 using System.Windows.Forms;
 using Brarovo.Framework.UI.Common;
 using Brarovo.UI.Common.Controls;
+using Brarovo.UI.Common.Helpers;
 using DevExpress.Data;
 using DevExpress.Utils;
 using DevExpress.XtraEditors;
@@ -72,12 +73,14 @@ namespace Brarovo.UI.Common.Tests
         [Fact]
         public void GroupedGridGoesToOneXlsAndTheFailedOpenListsIt()
         {
-            var p = Params(Grid(5).GridControl, "orders.xls");
+            var view = Grid(5);
+            view.CustomColumnDisplayText += (s, e) => { if (e.Column.FieldName == "Name") e.DisplayText = e.DisplayText.ToUpper(); };
+            var p = Params(view.GridControl, "orders.xls");
             var text = Answer(() => ExcelExportHelper.Export(p));
             Assert.StartsWith(R.ExcelFilesPostprocessorFailedOpenFile + Environment.NewLine + "  " + p.FileName, text);
             var sheet = Read(p.FileName);
             Assert.Equal(new[] { null, "Group: even", null, null, null, "Group: odd", null, null, null }, Column(sheet, 0, 9));
-            Assert.Equal(new[] { "Name", null, "n0", "n2", "n4", null, "n1", "n3", null }, Column(sheet, 1, 9));
+            Assert.Equal(new[] { "Name", null, "N0", "N2", "N4", null, "N1", "N3", null }, Column(sheet, 1, 9));
             Assert.Equal(3.5, sheet.GetRow(7).GetCell(3).NumericCellValue);
         }
 
@@ -95,17 +98,23 @@ namespace Brarovo.UI.Common.Tests
         }
 
         [Fact]
-        public void CancelInTheProgressFormWritesNothing()
+        public void CancelInTheProgressFormWritesNothingAndLeavesTheOwnerUsable()
         {
+            var owner = new Form();
+            owner.Show();
             var view = Grid(5);
             var cancelled = new ManualResetEventSlim();
             view.Columns.Add(new GridColumn { Name = "colLate", FieldName = "Late", UnboundType = UnboundColumnType.String, Visible = true });
             // The export thread takes this handler over and waits in it until Cancel is pressed and the dialog has ended.
             view.CustomUnboundColumnData += (s, e) => { if (cancelled.Wait(10000)) Thread.Sleep(100); };
             UiTestUtil.WhenShown<ProgressBarForm, bool>(f => { f.CancelButton.PerformClick(); cancelled.Set(); },
-                () => { Answer(() => ExcelExportHelper.Export(Params(view.GridControl, "c.xls"))); return true; });
+                () => { var p = Params(view.GridControl, "c.xls"); p.Owner = owner; Answer(() => ExcelExportHelper.Export(p)); return true; });
             Assert.True(cancelled.IsSet);
             Assert.Empty(Directory.GetFiles(dir));
+            Assert.True(owner.Enabled);
+            // The next dialog stays open until it is answered.
+            Assert.Equal("next", Answer(() => GuiUtil.ShowInfoMessage(owner, "next")));
+            owner.Dispose();
         }
 
         [Fact]

@@ -24,8 +24,6 @@ namespace Brarovo.UI.Common.Tests
         public static TResult WhenShown<T, TResult>(Action<T> onShown, Func<TResult> blockingCall, Func<T, bool> match = null) where T : Form
         {
             EnsureMainForm();
-            // Under Mono an export thread's Application.ExitThread leaves a quit for this thread, which would end the dialog.
-            Application.DoEvents();
             var timer = new Timer { Interval = 50 };
             timer.Tick += (s, e) =>
             {

@@ -148,6 +148,10 @@ namespace Brarovo.UI.Common
                 {
                     progressForm.Dispose();
                 }
+
+                // Under Mono the export thread's Application.ExitThread posts a quit to this thread;
+                // handled here, it ends no later dialog.
+                Application.DoEvents();
             }
 
             return prms.ExportedFilesName;

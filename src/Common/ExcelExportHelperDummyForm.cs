@@ -245,6 +245,9 @@ namespace Brarovo.UI.Common
                 if (ExportParams.CustomSummaryDelegate != null)
                     view.CustomSummaryCalculate += ExportParams.CustomSummaryDelegate;
 
+                if (ExportParams.CustomColumnDisplayTextDelegate != null)
+                    view.CustomColumnDisplayText += ExportParams.CustomColumnDisplayTextDelegate;
+
                 // The layout is restored before the column loop, so tags and format providers are
                 // applied to the restored columns, matched by column name.
                 if (ExportParams.LayoutSettings != null)
@@ -308,6 +311,9 @@ namespace Brarovo.UI.Common
 
                 if (ExportParams.CustomSummaryDelegate != null)
                     view.CustomSummaryCalculate -= ExportParams.CustomSummaryDelegate;
+
+                if (ExportParams.CustomColumnDisplayTextDelegate != null)
+                    view.CustomColumnDisplayText -= ExportParams.CustomColumnDisplayTextDelegate;
 
                 // Post-processing runs once for all files, after every data source has been
                 // exported.

@@ -72,10 +72,6 @@ namespace Brarovo.UI.Common.Controls
 		public void CloseProgress()
 		{
 			closeRequested = true;
-			// On the form's thread after the dialog has ended: pending messages are handled here, so that a
-			// quit another thread's Application.ExitThread posted here (under Mono) ends no later dialog.
-			if (!InvokeRequired && !Visible)
-				Application.DoEvents();
 		}
 
 		private void RunOnFormThread(Action action)
