@@ -25,7 +25,13 @@ namespace DevExpress.XtraEditors
 		/// <summary>The size the button needs for its caption (and image).</summary>
 		public Size MinSize
 		{
-			get { return GetPreferredSize(Size.Empty); }
+			get
+			{
+				// Mono's GetPreferredSize of a button that does not size itself is its current size.
+				var text = TextRenderer.MeasureText(Text, Font);
+				var image = Image?.Size ?? Size.Empty;
+				return new Size(text.Width + image.Width + Padding.Horizontal + 16, System.Math.Max(text.Height, image.Height) + Padding.Vertical + 10);
+			}
 		}
 
 		public ImageLocation ImageLocation

@@ -51,7 +51,7 @@ namespace DevExpress.XtraEditors
 
 		protected override Size DefaultSize
 		{
-			get { return new Size(100, 20); }
+			get { return new Size(100, 24); }
 		}
 
 		internal virtual RepositoryItemTextEdit CreateProperties()

@@ -50,7 +50,16 @@ namespace DevExpress.XtraEditors
 				x += args.Icon.Width + Margin;
 			}
 			var maxTextWidth = Math.Max(200, (MaximumSize.Width > 0 ? MaximumSize.Width : 800) - x - 3 * Margin);
-			var label = new Label { Text = args.Text, AutoSize = true, MaximumSize = new Size(maxTextWidth, 0), Location = new Point(x, Margin) };
+			// Mono's auto-sized label does not wrap, so the text is measured wrapped at the box's maximum width;
+			// past its maximum height the text scrolls.
+			var maxTextHeight = Math.Max(50, (MaximumSize.Height > 0 ? MaximumSize.Height : 600) - (Height - ClientSize.Height) - 25 - 3 * Margin);
+			var textSize = TextRenderer.MeasureText(args.Text, Font, new Size(maxTextWidth, 0), TextFormatFlags.WordBreak);
+			if (textSize.Height > maxTextHeight)
+				textSize = TextRenderer.MeasureText(args.Text, Font, new Size(maxTextWidth - SystemInformation.VerticalScrollBarWidth, 0), TextFormatFlags.WordBreak);
+			Control label = new Label { Text = args.Text, Size = textSize };
+			if (textSize.Height > maxTextHeight)
+				label = new Panel { AutoScroll = true, Size = new Size(maxTextWidth, maxTextHeight), Controls = { label } };
+			label.Location = new Point(x, Margin);
 			Controls.Add(label);
 
 			var buttons = new SimpleButton[args.Buttons.Length];
