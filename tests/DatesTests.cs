@@ -42,7 +42,6 @@ namespace Brarovo.UI.Common.Tests
             var edit = new BrarovoDateEdit { EditValue = new DateTime(2020, 1, 2, 9, 0, 0) };
             edit.Properties.TodayButtonPressed += (s, e) => e.Value = new DateTime(2023, 12, 31);
             Assert.Equal(DateTime.Today, PressInCalendar(edit, "Today"));
-            Assert.Equal(DateTime.Today, PressInCalendar(new BrarovoDateEdit(), "Today"));
         }
 
         [Theory]

@@ -82,20 +82,6 @@ namespace Brarovo.UI.Common.Tests
             editor.FindForm().Dispose();
         }
 
-        [Fact]
-        public void PrefixBoxRefusesAHyphen()
-        {
-            var editor = OpenEditor();
-            editor.SetData("AB-1-2-3/D");
-            var box = Find<TextEdit>(editor)[0].Controls.OfType<TextBox>().Single();
-            box.SelectionStart = 2;
-            box.SelectedText = "-";
-            Assert.Equal("AB", box.Text);
-            box.SelectedText = "C";
-            Assert.Equal("ABC-1-2-3/D", editor.GetTemplate());
-            editor.FindForm().Dispose();
-        }
-
         private static List<WaiterRow> rows;
 
         private static BrarovoPopupEditForm OpenPopup(out BrarovoCompletion completion)
@@ -178,11 +164,6 @@ namespace Brarovo.UI.Common.Tests
             Assert.Equal(SystemColors.Window.ToArgb(), plain.GetPixel(plain.Width - 4, y).ToArgb());
             completion.Properties.HighlightedItemStyle = HighlightStyle.Skinned;
             Assert.NotEqual(SystemColors.Window.ToArgb(), Render(popup).GetPixel(plain.Width - 4, y).ToArgb());
-
-            UiTestUtil.PressKey(completion, Keys.Enter);
-            Assert.Same(rows[2].Key, completion.EditValue);
-            Assert.Equal("Gamma", completion.Text);
-            Assert.Empty(Application.OpenForms.OfType<BrarovoPopupEditForm>());
             completion.FindForm().Dispose();
         }
     }

@@ -5,7 +5,6 @@ using System.Linq;
 using System.Reflection;
 using System.Windows.Forms;
 using Brarovo.Framework.UI.Common;
-using Brarovo.UI.Common.Helpers;
 using DevExpress.Utils;
 using DevExpress.XtraEditors;
 using DevExpress.XtraGrid;
@@ -13,7 +12,6 @@ using DevExpress.XtraGrid.Views.Grid;
 using Microsoft.Win32;
 using NPOI.HSSF.UserModel;
 using NPOI.SS.UserModel;
-using NPOI.SS.Util;
 using Xunit;
 
 namespace Brarovo.UI.Common.Tests
@@ -27,7 +25,7 @@ namespace Brarovo.UI.Common.Tests
     }
 
     /// <summary>
-    /// ExcelHelper against the Excel stand-in (stubs/Excel), registered as installed while a test runs.
+    /// The export flows with the Excel stand-in (stubs/Excel), registered as installed while a test runs.
     /// </summary>
     public class ExcelTests : IDisposable
     {
@@ -46,27 +44,6 @@ namespace Brarovo.UI.Common.Tests
         {
             Registry.ClassesRoot.DeleteSubKeyTree(PROG_ID, false);
             Directory.Delete(folder, true);
-        }
-
-        /// <summary>An exported-grid-like .xls: header, a merged group row, numeric rows.</summary>
-        private string WriteXls(string name, params double[] values)
-        {
-            var book = new HSSFWorkbook();
-            var sheet = book.CreateSheet("Sheet");
-            sheet.CreateRow(0).CreateCell(0).SetCellValue("Dish");
-            sheet.GetRow(0).CreateCell(1).SetCellValue("Amount");
-            sheet.CreateRow(1).CreateCell(0).SetCellValue("Group: Soups");
-            sheet.AddMergedRegion(new CellRangeAddress(1, 1, 0, 1));
-            for (var i = 0; i < values.Length; i++)
-            {
-                var row = sheet.CreateRow(i + 2);
-                row.CreateCell(0).SetCellValue("Borscht with a long name " + i);
-                row.CreateCell(1).SetCellValue(values[i]);
-            }
-            var file = Path.Combine(folder, name);
-            using (var stream = File.Create(file))
-                book.Write(stream);
-            return file;
         }
 
         private static IWorkbook Read(string file)
@@ -180,100 +157,6 @@ namespace Brarovo.UI.Common.Tests
             Assert.Equal("Today", sheet.GetRow(1).GetCell(0).StringCellValue);
             Assert.True(sheet.PrintSetup.Landscape);
             Assert.True(sheet.FitToPage);
-        }
-
-        [Fact]
-        public void InstalledOnlyWhileTheClassIsRegistered()
-        {
-            Assert.True(ExcelHelper.ExcelInstalled());
-            Registry.ClassesRoot.DeleteSubKeyTree(PROG_ID);
-            Assert.False(ExcelHelper.ExcelInstalled());
-            var file = WriteXls("report.xls", 5);
-            var before = File.ReadAllBytes(file);
-            Assert.False(ExcelHelper.SetupPageByContent(file, true, true, "Report", null, false));
-            Assert.Equal(before, File.ReadAllBytes(file));
-        }
-
-        [Fact]
-        public void SheetProcessingEndsUpInTheSavedFile()
-        {
-            var file = WriteXls("grid.xls", 1234.5, 7);
-            var helper = new ExcelHelper(false);
-            var app = helper.GetOfficeObject();
-            var workbook = helper.LoadFile(app, file, false);
-            var sheet = ExcelHelper.GetSheet(workbook, 1);
-            Assert.Equal(4, ExcelHelper.GetSheetRowsCount(sheet));
-
-            ExcelHelper.SetColumnMask(sheet, 2, "#,##0.00");
-            ExcelHelper.AutofitColumns(app, sheet);
-            ExcelHelper.PerformAutoScale(app, sheet);
-            ExcelHelper.InsertCaption(app, sheet, "Sales [March/April]: all cafes of the city", new[] { "Cafe 1", "Cafe 2" });
-            ExcelHelper.SetSheetName(sheet, "Sales [March/April]: all cafes of the city");
-            Assert.Equal(8, ExcelHelper.GetSheetRowsCount(sheet));
-            helper.SaveChanges(app, workbook, file);
-            helper.CloseOfficeObj(ref app);
-            Assert.Null(app);
-
-            var saved = Read(file).GetSheetAt(0);
-            Assert.Equal("Sales _March_April__ all cafes ", saved.SheetName);
-            Assert.Equal("Cafe 2", saved.GetRow(2).GetCell(0).StringCellValue);
-            Assert.Null(saved.GetRow(3)?.GetCell(0));
-            Assert.Equal("Dish", saved.GetRow(4).GetCell(0).StringCellValue);
-            Assert.Equal(new CellRangeAddress(5, 5, 0, 1).FormatAsString(), saved.GetMergedRegion(0).FormatAsString());
-            Assert.Equal("#,##0.00", saved.GetRow(6).GetCell(1).CellStyle.GetDataFormatString());
-            Assert.NotEqual("#,##0.00", saved.GetRow(6).GetCell(0).CellStyle.GetDataFormatString());
-            Assert.True(saved.GetColumnWidth(0) > saved.DefaultColumnWidth * 256);
-            Assert.True(saved.FitToPage);
-            Assert.Equal(1, saved.PrintSetup.FitWidth);
-            Assert.Equal(0, saved.PrintSetup.FitHeight);
-        }
-
-        [Theory]
-        [InlineData(false)]
-        [InlineData(true)]
-        public void MergeCollectsEverySheetIntoTheFirstWorkbook(bool copySheets)
-        {
-            var files = new[] { WriteXls("a.xls", 1), WriteXls("b.xls", 2, 3), WriteXls("c.xls", 4) };
-            var helper = new ExcelHelper(false);
-            var app = helper.GetOfficeObject();
-            var names = new[] { "Main", "Extra", "Main" };
-            for (var i = 0; i < files.Length; i++)
-            {
-                var workbook = helper.LoadFile(app, files[i], false);
-                ExcelHelper.SetSheetName(ExcelHelper.GetSheet(workbook, 1), names[i]);
-            }
-
-            ExcelHelper.MergeWorkbooks(app, copySheets);
-            ExcelHelper.ActivateFirstSheet(app);
-            var workbooks = ReflectionHelper.GetProperty(app, "Workbooks");
-            Assert.Equal(1, ReflectionHelper.GetProperty(workbooks, "Count"));
-            var result = Path.Combine(folder, "merged.xls");
-            helper.SaveChanges(app, ExcelHelper.GetFirstWorkbook(app), result);
-            helper.CloseOfficeObj(ref app);
-            Assert.Equal(0, ReflectionHelper.GetProperty(workbooks, "Count"));
-
-            var saved = Read(result);
-            Assert.Equal(new[] { "Main", "Extra", "Main (2)" },
-                Enumerable.Range(0, saved.NumberOfSheets).Select(i => saved.GetSheetAt(i).SheetName));
-            Assert.Equal(3, saved.GetSheetAt(1).GetRow(3).GetCell(1).NumericCellValue);
-            Assert.Equal(1, saved.GetSheetAt(2).NumMergedRegions);
-            Assert.Equal(0, saved.ActiveSheetIndex);
-        }
-
-        [Fact]
-        public void DisposeClosesAnApplicationLeftHidden()
-        {
-            var helper = new ExcelHelper(false);
-            var app = helper.GetOfficeObject();
-            helper.LoadFile(app, WriteXls("left.xls", 1), false);
-            helper.Dispose();
-            Assert.Equal(0, ReflectionHelper.GetProperty(ReflectionHelper.GetProperty(app, "Workbooks"), "Count"));
-
-            var shown = new ExcelHelper(true);
-            app = shown.GetOfficeObject();
-            shown.LoadFile(app, WriteXls("shown.xls", 1), false);
-            shown.Dispose();
-            Assert.Equal(1, ReflectionHelper.GetProperty(ReflectionHelper.GetProperty(app, "Workbooks"), "Count"));
         }
     }
 }

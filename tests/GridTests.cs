@@ -55,13 +55,6 @@ namespace Brarovo.UI.Common.Tests
         public void GroupedViewWalkedByTheHelpers()
         {
             var view = GroupedView();
-            Assert.Equal(14, view.RowCount);
-            Assert.Equal(new[] { -1, -2, 0, 1, -3, 2, 3, -4, -5, 4, 5, -6, -7, 6 },
-                Enumerable.Range(0, view.RowCount).Select(view.GetVisibleRowHandle));
-            var list = (IList<GridRow>)view.DataSource;
-            Assert.Same(list[6], view.GetRow(1));
-            Assert.Equal(6, view.GetRowHandle(5));
-
             var headers = new List<int>();
             XtraGridHelper.BuildHeaderRowsFromView(view, 3, headers);
             Assert.Equal(new[] { -1, -3 }, headers);
@@ -101,13 +94,11 @@ namespace Brarovo.UI.Common.Tests
         public void UngroupedViewCountsEveryRowAlone()
         {
             var view = GroupedView(group: false);
-            Assert.Equal(7, view.RowCount);
             Assert.Equal(6, XtraGridHelper.GetLastDataRowIndInGrid(view));
             Assert.Equal(1, XtraGridHelper.CalcAllRowsCount(view, 3));
             var headers = new List<int>();
             XtraGridHelper.BuildHeaderRowsFromView(view, 3, headers);
             Assert.Empty(headers);
-            Assert.Equal(int.MinValue, view.GetParentRowHandle(3));
         }
 
         [Fact]

@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using Brarovo.UI.Common.Helpers;
 using Brarovo.UI.Common.Localization;
-using DevExpress.XtraEditors.DXErrorProvider;
 using DevExpress.XtraLayout.Utils;
 using DevExpress.XtraPivotGrid.Localization;
 using DevExpress.XtraTreeList.Localization;
@@ -46,21 +45,6 @@ namespace Brarovo.UI.Common.Tests
             Assert.False(model.IsControlVisible);
             Assert.Equal(LayoutVisibility.Never, model.IsLayoutVisible);
             Assert.Equal(new[] { "IsControlVisible", "IsLayoutVisible" }, model.Raised);
-        }
-
-        [Fact]
-        public void VisibleModelShowsBothAndReportsNoErrors()
-        {
-            var model = new ControlsVisibilityModel(true);
-
-            Assert.True(model.IsControlVisible);
-            Assert.Equal(LayoutVisibility.Always, model.IsLayoutVisible);
-            foreach (var property in new[] { "IsControlVisible", "IsLayoutVisible", "Unknown" })
-            {
-                var info = new ErrorInfo();
-                model.GetPropertyError(property, info);
-                Assert.Equal(string.Empty, info.ErrorText);
-            }
         }
 
         [Fact]

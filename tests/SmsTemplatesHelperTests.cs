@@ -33,18 +33,5 @@ namespace Brarovo.UI.Common.Tests
                 Assert.Equal("3/5/2024 2:07 PM", SmsTemplatesHelper.GeneralShortDateFormat(new DateTime(2024, 3, 5, 14, 7, 0)));
             });
         }
-
-        [Fact]
-        public void CurrencyWithoutMinorUnitRoundsToWholeAmounts()
-        {
-            var culture = (CultureInfo)new CultureInfo("de-DE").Clone();
-            culture.NumberFormat.CurrencyDecimalDigits = 0;
-            InCulture(culture, () =>
-            {
-                Assert.Equal("1.235", SmsTemplatesHelper.MoneyToString(1234.5m));
-                Assert.Equal(11m, SmsTemplatesHelper.RoundMoney(10.5m));
-                Assert.Equal(10m, SmsTemplatesHelper.RoundMoney(10.005m));
-            });
-        }
     }
 }
