@@ -11,16 +11,15 @@ namespace Excel
         public Application()
         {
             Workbooks = new Workbooks(this);
-            ScreenUpdating = true;
-            UserControl = true;
             DisplayAlerts = true;
         }
 
         public Workbooks Workbooks { get; }
 
-        public bool ScreenUpdating { get; set; }
+        // Set by the library; nothing here depends on them.
+        public bool ScreenUpdating { set { } }
 
-        public bool UserControl { get; set; }
+        public bool UserControl { set { } }
 
         public bool Visible { get; set; }
 

@@ -12,13 +12,11 @@ namespace Excel
 
         public bool Bold
         {
-            get => range.TopLeft(false)?.CellStyle.GetFont(range.Workbook.Book).IsBold ?? false;
             set => range.SetStyle(null, value, null);
         }
 
         public double Size
         {
-            get => range.TopLeft(false)?.CellStyle.GetFont(range.Workbook.Book).FontHeightInPoints ?? 11;
             set => range.SetStyle(null, null, value);
         }
     }

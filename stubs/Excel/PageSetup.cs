@@ -8,7 +8,6 @@ namespace Excel
     public class PageSetup
     {
         private const int XL_LANDSCAPE = 2;
-        private const int XL_PORTRAIT = 1;
 
         private readonly ISheet sheet;
 
@@ -19,7 +18,6 @@ namespace Excel
 
         public object Zoom
         {
-            get => sheet.FitToPage ? (object)false : (int)sheet.PrintSetup.Scale;
             set
             {
                 sheet.FitToPage = false.Equals(value);
@@ -30,19 +28,16 @@ namespace Excel
 
         public object FitToPagesWide
         {
-            get => (int)sheet.PrintSetup.FitWidth;
             set => sheet.PrintSetup.FitWidth = PageCount(value);
         }
 
         public object FitToPagesTall
         {
-            get => (int)sheet.PrintSetup.FitHeight;
             set => sheet.PrintSetup.FitHeight = PageCount(value);
         }
 
         public int Orientation
         {
-            get => sheet.PrintSetup.Landscape ? XL_LANDSCAPE : XL_PORTRAIT;
             set => sheet.PrintSetup.Landscape = value == XL_LANDSCAPE;
         }
 

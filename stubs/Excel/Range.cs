@@ -37,8 +37,6 @@ namespace Excel
             this.lastColumn = lastColumn;
         }
 
-        internal Workbook Workbook => worksheet.Workbook;
-
         private ISheet Sheet => worksheet.Sheet;
 
         private int Width => lastColumn - firstColumn + 1;
@@ -64,8 +62,6 @@ namespace Excel
 
         public int Row => firstRow;
 
-        public int Column => firstColumn;
-
         public int Count =>
             kind == RangeKind.Rows ? lastRow - firstRow + 1 :
             kind == RangeKind.Columns ? Width : (lastRow - firstRow + 1) * Width;
@@ -78,7 +74,6 @@ namespace Excel
 
         public string NumberFormat
         {
-            get => TopLeft(false)?.CellStyle.GetDataFormatString() ?? "General";
             set
             {
                 SetStyle(value, null, null);
@@ -104,21 +99,6 @@ namespace Excel
 
         public object Value
         {
-            get
-            {
-                var cell = TopLeft(false);
-                if (cell == null)
-                    return null;
-                switch (cell.CellType)
-                {
-                    case CellType.Numeric:
-                        return cell.NumericCellValue;
-                    case CellType.Boolean:
-                        return cell.BooleanCellValue;
-                    default:
-                        return cell.ToString();
-                }
-            }
             set
             {
                 foreach (var cell in Cells(true))
@@ -169,10 +149,10 @@ namespace Excel
                 cell.CellStyle = worksheet.Workbook.DeriveStyle(cell.CellStyle, format, bold, size);
         }
 
-        internal ICell TopLeft(bool create)
+        private ICell TopLeft()
         {
-            var row = Sheet.GetRow(firstRow - 1) ?? (create ? Sheet.CreateRow(firstRow - 1) : null);
-            return row?.GetCell(firstColumn - 1) ?? (create ? row?.CreateCell(firstColumn - 1) : null);
+            var row = Sheet.GetRow(firstRow - 1) ?? Sheet.CreateRow(firstRow - 1);
+            return row.GetCell(firstColumn - 1) ?? row.CreateCell(firstColumn - 1);
         }
 
         private bool IsSingleCell => firstRow == lastRow && firstColumn == lastColumn;
@@ -193,7 +173,7 @@ namespace Excel
         private IEnumerable<ICell> Cells(bool createSingle)
         {
             if (createSingle && IsSingleCell)
-                return new[] { TopLeft(true) };
+                return new[] { TopLeft() };
             return UsedRows().SelectMany(row => row.Cells)
                 .Where(c => c.ColumnIndex >= firstColumn - 1 && c.ColumnIndex <= lastColumn - 1).ToList();
         }

@@ -16,13 +16,11 @@ namespace Excel
         private const int XL_WORKBOOK_NORMAL = -4143;
 
         private readonly Dictionary<string, ICellStyle> derivedStyles = new Dictionary<string, ICellStyle>();
-        private string fullName;
 
-        internal Workbook(Application application, IWorkbook book, string fullName)
+        internal Workbook(Application application, IWorkbook book)
         {
             Application = application;
             Book = book;
-            this.fullName = fullName;
         }
 
         internal Application Application { get; }
@@ -46,13 +44,11 @@ namespace Excel
                 File.Delete(Filename);
             using (var stream = new FileStream(Filename, FileMode.CreateNew))
                 Book.Write(stream);
-            fullName = Path.GetFullPath(Filename);
         }
 
+        /// <summary>Closes without saving (the library always passes false).</summary>
         public void Close(object SaveChanges)
         {
-            if (true.Equals(SaveChanges))
-                SaveAs(fullName);
             Application.Workbooks.Items.Remove(this);
         }
 

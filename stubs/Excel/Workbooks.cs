@@ -23,7 +23,7 @@ namespace Excel
         public Workbook Open(string Filename, object UpdateLinks = null, object ReadOnly = null)
         {
             var book = WorkbookFactory.Create(new MemoryStream(File.ReadAllBytes(Filename)));
-            var workbook = new Workbook(application, book, Path.GetFullPath(Filename));
+            var workbook = new Workbook(application, book);
             Items.Add(workbook);
             return workbook;
         }

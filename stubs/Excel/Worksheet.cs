@@ -24,7 +24,6 @@ namespace Excel
 
         public string Name
         {
-            get => Sheet.SheetName;
             set => Workbook.Book.SetSheetName(Index, value);
         }
 
@@ -125,12 +124,6 @@ namespace Excel
                     break;
                 case CellType.Boolean:
                     to.SetCellValue(from.BooleanCellValue);
-                    break;
-                case CellType.Formula:
-                    to.SetCellFormula(from.CellFormula);
-                    break;
-                case CellType.Error:
-                    to.SetCellErrorValue(from.ErrorCellValue);
                     break;
             }
         }

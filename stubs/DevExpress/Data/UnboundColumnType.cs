@@ -4,11 +4,7 @@ namespace DevExpress.Data
 	public enum UnboundColumnType
 	{
 		Bound,
-		Integer,
-		Decimal,
 		DateTime,
-		String,
-		Boolean,
-		Object
+		String
 	}
 }

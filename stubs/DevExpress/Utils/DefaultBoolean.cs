@@ -1,10 +1,9 @@
-// Stand-in for DevExpress's DefaultBoolean: a three-state setting (on, off, or the editor's default).
+// Stand-in for DevExpress's DefaultBoolean: a setting that is on or left to the editor's default.
 namespace DevExpress.Utils
 {
 	public enum DefaultBoolean
 	{
 		True,
-		False,
 		Default
 	}
 }

@@ -13,11 +13,8 @@ namespace DevExpress.XtraBars
 
 		public PopupMenu(BarManager manager)
 		{
-			Manager = manager;
 			ItemLinks = new BarItemLinkCollection(this);
 		}
-
-		public BarManager Manager { get; }
 
 		public BarItemLinkCollection ItemLinks { get; }
 

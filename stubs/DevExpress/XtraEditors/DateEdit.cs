@@ -1,6 +1,5 @@
 // Stand-in for DevExpress's DateEdit: a text box holding a date, whose calendar opens in a popup form (F4 or Alt+Down).
 using System;
-using System.ComponentModel;
 using System.Drawing;
 using System.Windows.Forms;
 using DevExpress.Utils;
@@ -66,21 +65,6 @@ namespace DevExpress.XtraEditors
 			if (e.KeyCode == Keys.F4 || e.KeyCode == Keys.Down && e.Alt)
 				ShowPopup();
 			base.OnKeyDown(e);
-		}
-
-		protected override void OnValidating(CancelEventArgs e)
-		{
-			// Typed text: empty clears the date, a date keeps the time of day, anything else is refused.
-			if (Modified)
-			{
-				if (string.IsNullOrWhiteSpace(Text))
-					EditValue = null;
-				else if (DateTime.TryParse(Text, out var date))
-					EditValue = date.Date + DateTime.TimeOfDay;
-				else
-					e.Cancel = true;
-			}
-			base.OnValidating(e);
 		}
 
 		protected override void Dispose(bool disposing)

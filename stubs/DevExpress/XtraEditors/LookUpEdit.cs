@@ -1,8 +1,7 @@
 // Stand-in for DevExpress.XtraEditors.LookUpEdit: EditValue is a row key shown by its display text; the
 // Combo button opens a popup form listing the rows; typing searches the display texts from their start,
-// Up/Down move the selection, Enter or a click takes the row, Escape closes.
+// a click takes the row.
 using System;
-using System.Windows.Forms;
 using DevExpress.XtraEditors.Controls;
 using DevExpress.XtraEditors.Popup;
 using DevExpress.XtraEditors.Repository;
@@ -92,24 +91,6 @@ namespace DevExpress.XtraEditors
 		{
 			EditValue = Properties.DataAdapter.GetKeyValue(rowIndex);
 			ClosePopup();
-		}
-
-		protected override void OnKeyDown(KeyEventArgs e)
-		{
-			if (popupForm != null)
-			{
-				var viewInfo = popupForm.ViewInfo;
-				var count = Properties.DataAdapter.Count;
-				if (e.KeyCode == Keys.Down && viewInfo.SelectedIndex < count - 1)
-					viewInfo.SelectedIndex++;
-				else if (e.KeyCode == Keys.Up && viewInfo.SelectedIndex > 0)
-					viewInfo.SelectedIndex--;
-				else if (e.KeyCode == Keys.Enter && viewInfo.SelectedIndex >= 0)
-					AcceptRow(viewInfo.SelectedIndex);
-				else if (e.KeyCode == Keys.Escape)
-					ClosePopup();
-			}
-			base.OnKeyDown(e);
 		}
 
 		protected override void Dispose(bool disposing)

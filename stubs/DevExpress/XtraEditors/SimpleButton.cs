@@ -7,15 +7,7 @@ namespace DevExpress.XtraEditors
 	public enum ImageLocation
 	{
 		Default,
-		TopCenter,
-		TopLeft,
-		TopRight,
-		MiddleCenter,
-		MiddleLeft,
-		MiddleRight,
-		BottomCenter,
-		BottomLeft,
-		BottomRight
+		MiddleRight
 	}
 
 	public class SimpleButton : Button
@@ -34,10 +26,8 @@ namespace DevExpress.XtraEditors
 			set
 			{
 				imageLocation = value;
-				ImageAlign = value == ImageLocation.MiddleRight ? ContentAlignment.MiddleRight
-					: value == ImageLocation.MiddleLeft ? ContentAlignment.MiddleLeft : ContentAlignment.MiddleCenter;
-				TextImageRelation = value == ImageLocation.MiddleRight ? TextImageRelation.TextBeforeImage
-					: value == ImageLocation.MiddleLeft ? TextImageRelation.ImageBeforeText : TextImageRelation.Overlay;
+				ImageAlign = value == ImageLocation.MiddleRight ? ContentAlignment.MiddleRight : ContentAlignment.MiddleCenter;
+				TextImageRelation = value == ImageLocation.MiddleRight ? TextImageRelation.TextBeforeImage : TextImageRelation.Overlay;
 			}
 		}
 	}

@@ -18,7 +18,6 @@ namespace DevExpress.XtraEditors
 		{
 			MaskBox = new TextBox { Dock = DockStyle.Fill };
 			MaskBox.TextChanged += OnBoxTextChanged;
-			MaskBox.KeyDown += (s, e) => OnKeyDown(e);
 			Controls.Add(MaskBox);
 			properties = CreateProperties();
 			properties.OwnerEdit = this;

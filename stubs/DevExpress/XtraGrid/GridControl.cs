@@ -94,11 +94,5 @@ namespace DevExpress.XtraGrid
 			base.OnMouseUp(e);
 			(MainView as GridView)?.OnGridMouseUp(e);
 		}
-
-		protected override void OnMouseDoubleClick(MouseEventArgs e)
-		{
-			base.OnMouseDoubleClick(e);
-			(MainView as GridView)?.OnGridDoubleClick(e.Location);
-		}
 	}
 }

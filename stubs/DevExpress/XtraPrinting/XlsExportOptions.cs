@@ -7,18 +7,17 @@ namespace DevExpress.XtraPrinting
 		Text
 	}
 
+	// The printing system reads the modes by value: 0 one sheet, 1 a sheet per page, 2 a file per page.
 	public enum XlsExportMode
 	{
 		SingleFile,
-		SingleFilePageByPage,
-		DifferentFiles
+		DifferentFiles = 2
 	}
 
 	public enum XlsxExportMode
 	{
 		SingleFile,
-		SingleFilePageByPage,
-		DifferentFiles
+		SingleFilePageByPage
 	}
 
 	public class XlsExportOptions

@@ -1,5 +1,5 @@
 // Stand-in for DevExpress.XtraEditors.Controls.EditorButtonCollection: the buttons of a button editor;
-// each change rebuilds the editor's buttons.
+// each addition rebuilds the editor's buttons.
 using System;
 using System.Collections.ObjectModel;
 
@@ -24,18 +24,6 @@ namespace DevExpress.XtraEditors.Controls
 		protected override void InsertItem(int index, EditorButton item)
 		{
 			base.InsertItem(index, item);
-			changed();
-		}
-
-		protected override void RemoveItem(int index)
-		{
-			base.RemoveItem(index);
-			changed();
-		}
-
-		protected override void ClearItems()
-		{
-			base.ClearItems();
 			changed();
 		}
 	}

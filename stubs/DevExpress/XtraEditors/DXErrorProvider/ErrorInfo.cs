@@ -1,9 +1,7 @@
-// Stand-in for DevExpress.XtraEditors.DXErrorProvider.ErrorInfo: the error text a record reports for a property.
+// Stand-in for DevExpress.XtraEditors.DXErrorProvider.ErrorInfo: where a record reports a property's error (the library reports none).
 namespace DevExpress.XtraEditors.DXErrorProvider
 {
 	public class ErrorInfo
 	{
-		/// <summary>Empty while the property has no error.</summary>
-		public string ErrorText { get; set; } = string.Empty;
 	}
 }

@@ -14,7 +14,6 @@ namespace DevExpress.XtraEditors.Popup
 			FormBorderStyle = FormBorderStyle.None;
 			ShowInTaskbar = false;
 			StartPosition = FormStartPosition.Manual;
-			KeyPreview = true;
 		}
 
 		public DateEdit OwnerEdit { get; }
@@ -37,19 +36,6 @@ namespace DevExpress.XtraEditors.Popup
 			Controls.Add(Calendar);
 			ClientSize = Calendar.Size;
 			base.OnLoad(e);
-		}
-
-		protected override void OnKeyDown(KeyEventArgs e)
-		{
-			if (e.KeyCode == Keys.Escape)
-				OwnerEdit.ClosePopup();
-			base.OnKeyDown(e);
-		}
-
-		protected override void OnDeactivate(EventArgs e)
-		{
-			base.OnDeactivate(e);
-			OwnerEdit.ClosePopup();
 		}
 	}
 }

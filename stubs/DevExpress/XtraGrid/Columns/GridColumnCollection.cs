@@ -25,28 +25,11 @@ namespace DevExpress.XtraGrid.Columns
 				view.RefreshData();
 		}
 
-		protected override void RemoveItem(int index)
-		{
-			var item = this[index];
-			base.RemoveItem(index);
-			item.View = null;
-			RenumberVisible(null);
-			view.RefreshData();
-		}
-
-		protected override void ClearItems()
-		{
-			foreach (var item in this)
-				item.View = null;
-			base.ClearItems();
-			view.RefreshData();
-		}
-
 		/// <summary>Puts the moved column at its wanted index among the visible ones and numbers them 0..k-1.</summary>
 		internal void RenumberVisible(GridColumn moved)
 		{
 			var visible = this.Where(c => c != moved && c.VisibleIndex >= 0).OrderBy(c => c.VisibleIndex).ToList();
-			if (moved != null && moved.VisibleIndex >= 0)
+			if (moved.VisibleIndex >= 0)
 				visible.Insert(System.Math.Min(moved.VisibleIndex, visible.Count), moved);
 			for (int i = 0; i < visible.Count; i++)
 				visible[i].SetVisibleIndexCore(i);

@@ -5,7 +5,6 @@ namespace DevExpress.XtraGrid.Export
 {
 	public enum ExportPhase
 	{
-		Link,
 		Export
 	}
 

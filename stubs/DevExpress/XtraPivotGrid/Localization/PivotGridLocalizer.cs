@@ -1,4 +1,4 @@
-// Stand-in for DevExpress.XtraPivotGrid.Localization.PivotGridLocalizer: the pivot grid's English captions and the active localizer.
+// Stand-in for DevExpress.XtraPivotGrid.Localization.PivotGridLocalizer: the pivot grid's captions and the active localizer.
 using DevExpress.Utils.Localization;
 
 namespace DevExpress.XtraPivotGrid.Localization
@@ -15,11 +15,5 @@ namespace DevExpress.XtraPivotGrid.Localization
 		}
 
 		public override string Language => "English";
-
-		protected override void PopulateStringTable()
-		{
-			AddString(PivotGridStringId.DataHeadersCustomization, "Drop Data Items Here");
-			AddString(PivotGridStringId.FilterHeadersCustomization, "Drop Filter Fields Here");
-		}
 	}
 }

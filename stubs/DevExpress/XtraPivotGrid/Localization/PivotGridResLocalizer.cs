@@ -1,4 +1,4 @@
-// Stand-in for DevExpress.XtraPivotGrid.Localization.PivotGridResLocalizer: the library's own captions for the UI culture (here the English table).
+// Stand-in for DevExpress.XtraPivotGrid.Localization.PivotGridResLocalizer: the library's own captions for the UI culture (here the ids' names).
 using System.Globalization;
 
 namespace DevExpress.XtraPivotGrid.Localization

@@ -1,4 +1,4 @@
-// Stand-in for DevExpress.XtraTreeList.Localization.TreeListLocalizer: the tree list's English captions and the active localizer.
+// Stand-in for DevExpress.XtraTreeList.Localization.TreeListLocalizer: the tree list's captions and the active localizer.
 using DevExpress.Utils.Localization;
 
 namespace DevExpress.XtraTreeList.Localization
@@ -15,12 +15,5 @@ namespace DevExpress.XtraTreeList.Localization
 		}
 
 		public override string Language => "English";
-
-		protected override void PopulateStringTable()
-		{
-			AddString(TreeListStringId.PopupFilterAll, "(All)");
-			AddString(TreeListStringId.PopupFilterBlanks, "(Blanks)");
-			AddString(TreeListStringId.PopupFilterNonBlanks, "(Non blanks)");
-		}
 	}
 }

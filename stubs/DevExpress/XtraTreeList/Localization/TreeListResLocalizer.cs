@@ -1,4 +1,4 @@
-// Stand-in for DevExpress.XtraTreeList.Localization.TreeListResLocalizer: the library's own captions for the UI culture (here the English table).
+// Stand-in for DevExpress.XtraTreeList.Localization.TreeListResLocalizer: the library's own captions for the UI culture (here the ids' names).
 using System.Globalization;
 
 namespace DevExpress.XtraTreeList.Localization

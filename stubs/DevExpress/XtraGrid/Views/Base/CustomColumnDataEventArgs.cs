@@ -21,8 +21,6 @@ namespace DevExpress.XtraGrid.Views.Base
 
 		public object Row { get; }
 
-		public bool IsGetData => true;
-
 		public object Value { get; set; }
 	}
 }

@@ -1,5 +1,5 @@
 // Stand-in for DevExpress.XtraGrid.Views.Base.ViewFilter: the active filter of a view; a row is shown
-// when it matches every filter in it. Each change refreshes the view's rows.
+// when it matches every filter in it. Each added filter refreshes the view's rows.
 using System;
 using System.Collections.ObjectModel;
 using System.Linq;
@@ -26,18 +26,6 @@ namespace DevExpress.XtraGrid.Views.Base
 		protected override void InsertItem(int index, ViewColumnFilterInfo item)
 		{
 			base.InsertItem(index, item);
-			view.RefreshData();
-		}
-
-		protected override void RemoveItem(int index)
-		{
-			base.RemoveItem(index);
-			view.RefreshData();
-		}
-
-		protected override void ClearItems()
-		{
-			base.ClearItems();
 			view.RefreshData();
 		}
 	}

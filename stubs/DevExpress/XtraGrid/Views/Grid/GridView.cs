@@ -63,16 +63,6 @@ namespace DevExpress.XtraGrid.Views.Grid
 				FocusedRowHandle = hitInfo.RowHandle;
 		}
 
-		internal void OnGridDoubleClick(Point point)
-		{
-			var group = DataController.GetGroup(CalcHitInfo(point).RowHandle);
-			if (group != null)
-			{
-				DataController.SetExpanded(g => g == group ? !g.Expanded : g.Expanded);
-				GridControl.InvalidateView();
-			}
-		}
-
 		internal void OnGridMouseUp(MouseEventArgs e)
 		{
 			if (e.Button == MouseButtons.Right)
