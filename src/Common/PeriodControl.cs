@@ -4,16 +4,14 @@ using System.Windows.Forms;
 namespace Brarovo.UI.Common
 {
     /// <summary>
-    /// A date period: the dates from and to, side by side.
+    /// A date period: its start date.
     /// </summary>
     public class PeriodControl : UserControl
     {
         private readonly BrarovoDateEdit dateFromEdit = new BrarovoDateEdit { Dock = DockStyle.Left };
-        private readonly BrarovoDateEdit dateToEdit = new BrarovoDateEdit { Dock = DockStyle.Left };
 
         public PeriodControl()
         {
-            Controls.Add(dateToEdit);
             Controls.Add(dateFromEdit);
             Height = dateFromEdit.Height;
         }

@@ -69,10 +69,7 @@ namespace Brarovo.UI.Common.Schedules
         /// <summary>The copy as entered, or null after telling the user what is wrong.</summary>
         private PeriodScheduleInfo ReadSchedule()
         {
-            var name = nameBox.Text.Trim();
-            if (name.Length == 0)
-                return Refuse("Enter the schedule name.");
-            var result = new PeriodScheduleInfo(schedule.Id, name);
+            var result = new PeriodScheduleInfo(schedule.Id, nameBox.Text.Trim());
             foreach (DataGridViewRow row in periodsGrid.Rows)
             {
                 if (row.IsNewRow)
