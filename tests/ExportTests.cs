@@ -117,6 +117,28 @@ namespace Brarovo.UI.Common.Tests
             owner.Dispose();
         }
 
+        private class CancelOnProgress : IProgressForm
+        {
+            public readonly CancellationTokenSource Source = new CancellationTokenSource();
+            public void SetProgress(int progress) { if (progress > 0 && progress < 100) Source.Cancel(); }
+            public void CloseProgress() { }
+        }
+
+        [Fact]
+        public void CancelWhileThePageIsWrittenStopsIt()
+        {
+            var progress = new CancelOnProgress();
+            var prms = new ExportParams
+            {
+                CancellationTokenSource = progress.Source, Progress = progress, Modes = ExportModes.Undefined, ExportFileName = Path.Combine(dir, "p.xls"),
+                GridData = new[] { (IList)Grid(5).GridControl.DataSource }, ColumnsTags = new System.Collections.Generic.Dictionary<string, object>(),
+                ColumnsFormatProviders = new System.Collections.Generic.Dictionary<string, IFormatProvider>()
+            };
+            using (var form = new ExcelExportHelperDummyForm(prms))
+                Assert.Throws<OperationCanceledException>(() => form.DoExport());
+            Assert.Empty(Directory.GetFiles(dir));
+        }
+
         [Fact]
         public void SeventyThousandRowsGiveTwoNumberedFiles()
         {
@@ -124,7 +146,7 @@ namespace Brarovo.UI.Common.Tests
             p.Sheets = new[] { new ExcelSheetInfo { Data = (IList)((GridControl)p.DataSource).DataSource } };
             var files = Answer(() => ExcelExportHelper.Export(p)).Split('\n').Skip(1).Select(l => l.Trim()).Where(l => l != "").ToList();
             Assert.Equal(new[] { "big_0.xls", "big_1.xls" }, files.Select(f => f.Substring(f.Length - 9)));
-            Assert.Equal(new[] { 65002, 5000 }, files.Select(f => Read(f).PhysicalNumberOfRows));
+            Assert.Equal(new[] { 65001, 5001 }, files.Select(f => Read(f).PhysicalNumberOfRows));
         }
 
         [Fact]
@@ -143,6 +165,13 @@ namespace Brarovo.UI.Common.Tests
             descriptors = ExportPageDescriptorsBuilder.BuildDescriptors(view, new ExportParams(), out mode);
             Assert.Equal(ExportMode.GroupPaging, mode);
             Assert.Equal(new[] { "0-64997:-1", "64998-65999:-2" }, descriptors.Select(d => d.FirstRow + "-" + d.EndRow + ":" + string.Join(",", d.HeaderRows)));
+
+            // The selected group's last page stops at its last row: "even" holds data handles 0..65049.
+            view = Grid(130100);
+            view.ExpandAllGroups();
+            prms = new ExportParams { Modes = ExportModes.SelectedOnly, SelectedRowInd = -1 };
+            descriptors = ExportPageDescriptorsBuilder.BuildDescriptors(view, prms, out mode);
+            Assert.Equal(new[] { "0-64998", "64999-65049" }, descriptors.Select(d => d.FirstRow + "-" + d.EndRow));
         }
 
         [Fact]

@@ -67,6 +67,8 @@ namespace Brarovo.UI.Common.Tests
             Assert.True(XtraGridHelper.IsOutOfRangeRow(view, 7));
             Assert.True(XtraGridHelper.IsOutOfRangeRow(view, -8));
             Assert.False(XtraGridHelper.IsOutOfRangeRow(view, -7));
+            view.GridControl.DataSource = new List<GridRow>();
+            Assert.Equal(-1, XtraGridHelper.GetLastDataRowIndInGrid(view));
         }
 
         [Fact]

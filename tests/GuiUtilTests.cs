@@ -38,12 +38,14 @@ namespace Brarovo.UI.Common.Tests
         }
 
         [Fact]
-        public void EscapeGivesTheCancelButtonOrNo()
+        public void EscapeGivesTheCancelButtonElseNoElseTheLastButton()
         {
             Assert.Equal(DialogResult.Ignore, Show(DialogResult.Ignore, form => UiTestUtil.PressKey(form, Keys.Escape)));
-            var result = UiTestUtil.WhenShown<XtraMessageBoxForm, DialogResult>(form => UiTestUtil.PressKey(form, Keys.Escape),
-                () => GuiUtil.ShowMessageBox(null, "text", "caption", MessageBoxButtons.OKCancel, MessageBoxIcon.Warning));
-            Assert.Equal(DialogResult.No, result);
+            DialogResult Escape(System.Func<DialogResult> show) =>
+                UiTestUtil.WhenShown<XtraMessageBoxForm, DialogResult>(form => UiTestUtil.PressKey(form, Keys.Escape), show);
+            Assert.Equal(DialogResult.Cancel, Escape(() => GuiUtil.SaveDataQuestion(null)));
+            Assert.Equal(DialogResult.No, Escape(() => GuiUtil.ShowMessageBox(null, "text", "caption", MessageBoxButtons.YesNo, MessageBoxIcon.Warning)));
+            Assert.Equal(DialogResult.OK, Escape(() => GuiUtil.ShowMessageBox(null, "text", "caption", MessageBoxButtons.OK, MessageBoxIcon.Warning)));
         }
 
         [Fact]

@@ -75,6 +75,8 @@ namespace Brarovo.UI.Common.Tests
         {
             var loader = new ImageLoader();
             Assert.Throws<BrarovoException>(() => loader.MaxImageSizeMb);
+            server.ServerProperties[MaxSizeProperty] = "";
+            Assert.Null(loader.MaxImageSizeMb);
 
             server.ServerProperties[MaxSizeProperty] = "5";
             Assert.Equal(5, loader.MaxImageSizeMb);

@@ -131,6 +131,9 @@ namespace Brarovo.UI.Common.Tests
                 print.PerformClick();
                 Assert.Equal(new[] { "Print", null }, s.Clicked);
             }
+            // A form closed before Init disposes the menu with it.
+            using (var container = new Container())
+                new CrudPopupMenu(container);
         }
 
         [Fact]

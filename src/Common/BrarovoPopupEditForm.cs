@@ -93,11 +93,14 @@ namespace Brarovo.UI.Common
                     }
                     else
                     {
-                        // A new strikeout Font is created for every cell of a deleted row.
+                        // A strikeout Font is created for every cell of a deleted row and disposed
+                        // once the cell is drawn.
                         var font = IsEntityDeleted(row)
                            ? new Font(vi.Appearance.Font, FontStyle.Strikeout)
                            : vi.Appearance.Font;
                         info.Cache.DrawString(str, font, br, r, vi.CellFormat);
+                        if (font != vi.Appearance.Font)
+                            font.Dispose();
                     }
                 }
             }

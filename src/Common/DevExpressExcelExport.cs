@@ -56,10 +56,9 @@ namespace Brarovo.UI.Common
 
         public void Export()
         {
-            // A bare file name yields an empty directory, which is then passed to
-            // Directory.CreateDirectory.
+            // A bare file name yields an empty directory: the working folder, nothing to create.
             var fileDir = Path.GetDirectoryName(fileName) ?? string.Empty;
-            if (!Directory.Exists(fileDir))
+            if (fileDir.Length > 0 && !Directory.Exists(fileDir))
             {
                 Directory.CreateDirectory(fileDir);
             }
@@ -172,9 +171,9 @@ namespace Brarovo.UI.Common
             // BeginUpdate keeps the grid from repainting while each sheet's link swaps its
             // DataSource in and out.
             grid.BeginUpdate();
+            var ps = new PrintingSystem();
             try
             {
-                var ps = new PrintingSystem();
                 var documentToExport = new CompositeLink(ps);
                 foreach (var sheet in exportParams.Sheets)
                 {
@@ -203,6 +202,7 @@ namespace Brarovo.UI.Common
             }
             finally
             {
+                ps.Dispose();
                 grid.EndUpdate();
             }
         }

@@ -460,6 +460,11 @@ namespace Brarovo.UI.Common
                 GuiUtil.ShowErrorMessage(parameters.Owner, Resources.ExcelExportControlDefaultExportErrorMessage);
                 return;
             }
+            finally
+            {
+                link.PrintingSystem.Dispose();
+                link.Dispose();
+            }
 
             // When the page setup succeeds, the file is treated as handled. Otherwise it is opened
             // without Excel.

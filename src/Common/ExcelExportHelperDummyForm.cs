@@ -6,6 +6,7 @@ using System.Diagnostics.CodeAnalysis;
 using System.Linq;
 using System.Windows.Forms;
 using DevExpress.Utils;
+using DevExpress.XtraExport;
 using DevExpress.XtraGrid;
 using DevExpress.XtraGrid.Columns;
 using DevExpress.XtraGrid.Views.Base;
@@ -110,7 +111,7 @@ namespace Brarovo.UI.Common
                 var dir = System.IO.Path.GetDirectoryName(baseFileName);
                 var name = System.IO.Path.GetFileNameWithoutExtension(baseFileName);
                 var ext = System.IO.Path.GetExtension(baseFileName);
-                newFileName = dir + "\\" + name + "_" + page + ext;
+                newFileName = System.IO.Path.Combine(dir, name + "_" + page + ext);
             } else {
                 newFileName = baseFileName;
             }
@@ -202,7 +203,9 @@ namespace Brarovo.UI.Common
                 view.OptionsPrint.ShowPrintExportProgress = false;
                 view.OptionsPrint.UsePrintStyles = false;
 
-                view.ExportToXls(fileName);
+                var link = view.CreateExportLink(new ExportXlsProvider(fileName));
+                link.Progress += ExportProgressHandler;
+                link.ExportTo(true);
                 descrInd++;
             }
         }

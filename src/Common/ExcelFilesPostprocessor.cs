@@ -114,6 +114,10 @@ namespace Brarovo.UI.Common
                 // every file that failed instead of stopping at the first one.
                 return false;
             }
+            finally
+            {
+                proc.Dispose();
+            }
         }
 
         public static void OpenXlsFilesWithoutExcel(IEnumerable<string> files)

@@ -55,9 +55,7 @@ namespace Brarovo.UI.Common
             var groupsCount = view.GroupedColumns.Count;
             var prevGroupRowHandle = view.GetParentRowHandle(firstInd);
             var newRowsCount = groupsCount + 1; // Группы + строка данных
-            // Because the bound is checked before the increment, the returned index can go one
-            // step past stopRowInd.
-            while (newRowsCount < MAX_EXCEL_ROWS && !XtraGridHelper.IsOutOfRangeRow(view, expLastInd + 1) && expLastInd <= stopRowInd)
+            while (newRowsCount < MAX_EXCEL_ROWS && !XtraGridHelper.IsOutOfRangeRow(view, expLastInd + 1) && expLastInd < stopRowInd)
             {
                 expLastInd++;
                 newRowsCount++;
@@ -103,7 +101,7 @@ namespace Brarovo.UI.Common
                 var newDescr = new ExportPageDescriptor
                 {
                     FirstRow = curIndex,
-                    EndRow = System.Math.Min(curIndex + MAX_EXCEL_ROWS, viewRowCount - 1)
+                    EndRow = System.Math.Min(curIndex + MAX_EXCEL_ROWS - 1, viewRowCount - 1)
                 };
 
                 curIndex = newDescr.EndRow + 1;

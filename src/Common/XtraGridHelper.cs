@@ -93,8 +93,8 @@ namespace Brarovo.UI.Common
             if (view.GroupedColumns.Count == 0)
                 return (view.RowCount - 1);
             var lastDataRowInd = view.RowCount - 1;
-            // Assumes at least one data row exists; otherwise the loop never stops on its own.
-            while (!view.IsDataRow(lastDataRowInd))
+            // With no data row the search ends at -1.
+            while (lastDataRowInd >= 0 && !view.IsDataRow(lastDataRowInd))
                 lastDataRowInd--;
             return lastDataRowInd;
         }

@@ -314,8 +314,9 @@ namespace Brarovo.UI.Common.Helpers
                 {
                     if (e.KeyCode == Keys.Escape)
                     {
-                        // идентично нажатию кнопки "No"
-                        form.DialogResult = DialogResult.No;
+                        // the box's cancel button: Cancel, else No, else the last button
+                        form.DialogResult = buttons.Contains(DialogResult.Cancel) ? DialogResult.Cancel
+                            : buttons.Contains(DialogResult.No) ? DialogResult.No : buttons.Last();
                         form.Close();
                     }
                 };

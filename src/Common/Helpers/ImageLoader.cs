@@ -92,9 +92,9 @@ namespace Brarovo.UI.Common.Helpers
 
                 var callResult = ServiceClientFactory.BrarovoSetupService.GetServerProperty("saved-image-max-size-mb");
                 var maxImageSize = callResult.CallSync();
-                // int.Parse throws if the server returns a non-numeric value, and nothing is
-                // cached in that case, so the next get asks the server again.
-                maxImageSizeMb = int.Parse(maxImageSize);
+                // No value means no limit. int.Parse throws if the server returns a non-numeric
+                // value, and nothing is cached in either case, so the next get asks the server again.
+                maxImageSizeMb = string.IsNullOrEmpty(maxImageSize) ? (int?)null : int.Parse(maxImageSize);
 
                 return maxImageSizeMb;
             }

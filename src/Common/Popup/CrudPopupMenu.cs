@@ -99,12 +99,15 @@ namespace Brarovo.UI.Common.Popup
 			disposed = true;
 			if ( disposing )
 			{
-				gridView.PopupMenuShowing -= gridView_PopupMenuShowing;
+				if ( gridView != null )
+				{
+					gridView.PopupMenuShowing -= gridView_PopupMenuShowing;
+				}
 				barItems = null;
 				gridView = null;
-				popupMenu.Dispose();
+				popupMenu?.Dispose();
 				popupMenu = null;
-				barManager.Dispose();
+				barManager?.Dispose();
 				barManager = null;
 				GC.SuppressFinalize( this );
 			}

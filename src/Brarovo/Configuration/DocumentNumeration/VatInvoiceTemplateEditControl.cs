@@ -21,7 +21,7 @@ namespace Brarovo.Configuration.DocumentNumeration
 		public VatInvoiceTemplateEditControl()
 		{
 			InitializeComponent();
-			if (VsHelper.IsRuntime)
+			if (!VsHelper.IsRuntime)
 			{
 				return;
 			}

@@ -5,6 +5,7 @@ namespace DevExpress.XtraGrid.Export
 {
 	public enum ExportPhase
 	{
+		Link,
 		Export
 	}
 

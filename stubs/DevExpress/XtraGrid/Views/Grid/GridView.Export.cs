@@ -1,13 +1,15 @@
 // Stand-in for DevExpress's GridView, its export side: the handlers kept for the export, print and layout
 // options, layout save and restore, and printing the rows as bricks (header, group rows, data rows) that
-// ExportToXls writes to an .xls file.
+// an export link writes to an .xls file.
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Text;
 using DevExpress.Data;
 using DevExpress.Utils;
+using DevExpress.XtraExport;
 using DevExpress.XtraGrid.Columns;
+using DevExpress.XtraGrid.Export;
 using DevExpress.XtraGrid.Views.Base;
 using DevExpress.XtraPrinting;
 
@@ -113,13 +115,8 @@ namespace DevExpress.XtraGrid.Views.Grid
 				pair.Key.GroupIndex = pair.Value[1];
 		}
 
-		/// <summary>Writes the rows as OptionsPrint says to an .xls file, values as values.</summary>
-		public void ExportToXls(string filePath)
-		{
-			var link = new Link(new PrintingSystem());
-			link.CreateDetailArea += (sender, e) => Print(e.Graph);
-			link.ExportToXls(filePath, new XlsExportOptions());
-		}
+		/// <summary>A link that writes the rows as OptionsPrint says to the provider's .xls file, values as values.</summary>
+		public BaseExportLink CreateExportLink(IExportProvider provider) => new BaseExportLink(this, (ExportXlsProvider)provider);
 
 		internal object GetExportValue(int rowHandle, GridColumn column)
 		{
@@ -140,10 +137,12 @@ namespace DevExpress.XtraGrid.Views.Grid
 
 		/// <summary>
 		/// The header, then every row as if all groups were expanded: a group row from its level's indent to
-		/// the right edge, the data cells after one indent per grouping level.
+		/// the right edge, the data cells after one indent per grouping level. Progress gets the percent of data
+		/// rows done.
 		/// </summary>
-		internal void Print(BrickGraphics graph)
+		internal void Print(BrickGraphics graph, System.Action<int> progress = null)
 		{
+			int done = 0;
 			var columns = VisibleColumns.ToList();
 			float left = GroupedColumns.Count * PrintGroupIndent;
 			var widths = columns.Select(c => (float)System.Math.Max(1, c.Width)).ToArray();
@@ -167,6 +166,7 @@ namespace DevExpress.XtraGrid.Views.Grid
 			{
 				if (selected == null || selected.Contains(rowHandle))
 					Cells(c => GetExportValue(rowHandle, c), (c, v) => GetExportText(rowHandle, c, v));
+				progress?.Invoke(++done * 100 / DataController.RowCount);
 			}
 
 			Cells(c => c.GetTextCaption(), (c, v) => (string)v);
