@@ -266,9 +266,10 @@ namespace Brarovo.UI.Common
             }
 
             bool addDataToDefault = !parameters.HasAdditionalDataSources && parameters.ShowProgressForm;
-            // The mode is a raw ExportModes bit combination. It depends only on whether extra
-            // grids are merged and whether progress is shown.
-            int exportMode = addDataToDefault ? 89 : 120;
+            // The mode depends only on whether extra grids are merged and whether progress is
+            // shown.
+            ExportModes exportMode = addDataToDefault ? ExportModes.Default
+                : ExportModes.RestoreMasks | ExportModes.HorzAutoFit | ExportModes.VertAutoFit | ExportModes.AutoScale;
 
             if (parameters.Sheets == null)
             {
@@ -280,7 +281,7 @@ namespace Brarovo.UI.Common
                 });
             }
             
-            IList<string> fileNames = ExportToExcel(parameters, view, (ExportModes)exportMode);
+            IList<string> fileNames = ExportToExcel(parameters, view, exportMode);
             if (fileNames == null || fileNames.Count == 0)
             {
                 if (addDataToDefault)
