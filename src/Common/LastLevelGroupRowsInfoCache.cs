@@ -54,14 +54,14 @@ namespace Brarovo.UI.Common
 		/// </summary>
 		private int FindParentGroup(int dataRowHandle)
 		{
-			int grandParentHandle = FindParentGroupInListFragment( dataRowHandle, Math.Min( lastUsedGroupInd + 1, lastLevelGroupRows.Count - 1 ), lastLevelGroupRows.Count - 1 );
-			if ( grandParentHandle != int.MinValue )
+			int parentGroupHandle = FindParentGroupInListFragment( dataRowHandle, Math.Min( lastUsedGroupInd + 1, lastLevelGroupRows.Count - 1 ), lastLevelGroupRows.Count - 1 );
+			if ( parentGroupHandle != int.MinValue )
 			{
 				return lastUsedGroup.Handle;
 			}
 
-			grandParentHandle = FindParentGroupInListFragment( dataRowHandle, 0, Math.Max( 0, lastUsedGroupInd - 1 ) );
-			if ( grandParentHandle != int.MinValue )
+			parentGroupHandle = FindParentGroupInListFragment( dataRowHandle, 0, Math.Max( 0, lastUsedGroupInd - 1 ) );
+			if ( parentGroupHandle != int.MinValue )
 			{
 				return lastUsedGroup.Handle;
 			}

@@ -46,7 +46,7 @@ namespace Brarovo.UI.Common
 		private void CheckBottomLevelGroups(ICollection<int> bottomLevelGroups, List<int> rowsForDelete,
 			ICollection<int> bottomLevelGroupsForLive)
 		{
-			var bottomGroupsForDelete = new List<int>();
+			var groupsWithKeptRows = new List<int>();
 
 			foreach ( int groupRowInd in bottomLevelGroups )
 			{
@@ -64,13 +64,13 @@ namespace Brarovo.UI.Common
 
 				if ( !strongGroup )
 				{
-					bottomGroupsForDelete.Add( groupRowInd );
+					groupsWithKeptRows.Add( groupRowInd );
 				}
 			}
 
 			// Groups are removed after the scan because changing a collection inside its own
 			// foreach throws.
-			foreach ( var rowInd in bottomGroupsForDelete )
+			foreach ( var rowInd in groupsWithKeptRows )
 			{
 				bottomLevelGroups.Remove( rowInd );
 				if ( !bottomLevelGroupsForLive.Contains( rowInd ) )
@@ -139,10 +139,10 @@ namespace Brarovo.UI.Common
 				}
 
 				// The range is inclusive. With FirstRow 10 and EndRow 19, rows 10 to 19 are kept.
-				bool lndFragmentExport = rowHandle < exportDescriptor.FirstRow || rowHandle > exportDescriptor.EndRow;
+				bool outsideDescriptorRange = rowHandle < exportDescriptor.FirstRow || rowHandle > exportDescriptor.EndRow;
 				int parentHandle = view.GetParentRowHandle( rowHandle );
 
-				if ( lndFragmentExport )
+				if ( outsideDescriptorRange )
 				{
 					rowsForDelete.Add( rowHandle );
 					if ( !bottomLevelGroupsForDelete.Contains( parentHandle ) )

@@ -51,9 +51,9 @@ namespace Brarovo.UI.Common.Schedules
 			{
 				if (isMenuChangesPeriod)
 				{
-					var valueEditor = comboBoxEdit.EditValue as ValueWithDescription<PeriodScheduleInfo>;
-					if (valueEditor != null)
-						period = valueEditor.Value;
+					var selectedValue = comboBoxEdit.EditValue as ValueWithDescription<PeriodScheduleInfo>;
+					if (selectedValue != null)
+						period = selectedValue.Value;
 				}
 				else
 					period = comboBoxEdit.SelectedItem as PeriodScheduleInfo;
