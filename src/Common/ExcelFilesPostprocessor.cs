@@ -250,8 +250,7 @@ namespace Brarovo.UI.Common
                     // Проверка не прервана ли операция
                     exportParams.CancellationTokenSource.Token.ThrowIfCancellationRequested();
 
-                    var csvFileName = files[i];
-                    ProcessFile(csvFileName, i, hlp, appObj, masks, mergedCellsPresent, columnsCount, exportParams);
+                    ProcessFile(files[i], i, hlp, appObj, masks, mergedCellsPresent, columnsCount, exportParams);
                 }
 
                 MergeWorkbooks(files, appObj);

@@ -123,7 +123,7 @@ namespace Brarovo.UI.Common.Popup
 			get
 			{
 				return gridView.GetSelectedRecords<Object>()
-					.Union( ((Object)gridView.GetFocusedRow()).AsSequence() )
+					.Union( gridView.GetFocusedRow().AsSequence() )
 					.Where( row => row != null )
 					.Distinct();
 			}
